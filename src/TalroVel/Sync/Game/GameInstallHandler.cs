@@ -1,0 +1,5 @@
+namespace TalroVel.Sync.Game
+{
+    class GameInstallHandler {
+    }
+}
