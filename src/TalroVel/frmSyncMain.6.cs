@@ -6,15 +6,15 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using h;
-using Sync.Autoupdate;
-using Sync.Cache;
-using Sync.Customer;
-using Sync.Files;
-using Sync.Game;
-using Sync;
-using Sync.Utils;
-using Sync.Series;
-using static Sync.Vars;
+using TalroVel.Sync.Autoupdate;
+using TalroVel.Sync.Cache;
+using TalroVel.Sync.Customer;
+using TalroVel.Sync.Files;
+using TalroVel.Sync.Game;
+using TalroVel.Sync;
+using TalroVel.Sync.Utils;
+using TalroVel.Sync.Series;
+using static TalroVel.Sync.Vars;
 
 public partial class frmSyncMain : Form
 {

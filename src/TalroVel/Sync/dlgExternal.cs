@@ -6,16 +6,16 @@
  * closes without touching ExternalInfo, so the caller should only read it back after
  * DialogResult.OK.
  */
-using Sync.External;
-using Sync.Properties;
-using Sync.Utils;
+using TalroVel.Sync.External;
+using TalroVel.Properties;
+using TalroVel.Sync.Utils;
 using System;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.IO;
 using System.Drawing;
 
-namespace Sync
+namespace TalroVel.Sync
 {
     public class dlgExternal : Form
     {

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Button with a drop-down area at its right edge. A left press within 20 pixels of that edge

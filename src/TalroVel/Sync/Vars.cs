@@ -8,13 +8,13 @@ using System.Windows.Forms;
 
 using EnterpriseDT.Net.Ftp;
 
-using Sync.Customer;
-using Sync.External;
-using Sync.Files;
-using Sync.Locale;
-using Sync.Utils;
+using TalroVel.Sync.Customer;
+using TalroVel.Sync.External;
+using TalroVel.Sync.Files;
+using TalroVel.Sync.Locale;
+using TalroVel.Sync.Utils;
 
-namespace Sync
+namespace TalroVel.Sync
 {
     [SuppressMessage("Minor Code Smell", "S3903:Types should be defined in named namespaces", Justification = "Original code, not going to change")]
     class Vars

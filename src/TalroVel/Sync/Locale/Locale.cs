@@ -4,9 +4,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 
-using Sync.Utils;
+using TalroVel.Sync.Utils;
 
-namespace Sync.Locale
+namespace TalroVel.Sync.Locale
 {
     [SuppressMessage("Major Code Smell", "S1135:Complete the task associated to this comment", Justification = "Original code, not going to implement this right now")]
     [SuppressMessage("Minor Code Smell", "S3903:Types should be defined in named namespaces", Justification = "Original code, not going to change")]

@@ -1,4 +1,4 @@
-namespace Sync.Properties {
+namespace TalroVel.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -9,7 +9,7 @@ namespace Sync.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
+    internal sealed partial class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

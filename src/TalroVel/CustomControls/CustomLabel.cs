@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Label that paints an optional gradient background and a text shadow over what the base Label

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Visual states a custom button can be painted in.

@@ -15,11 +15,11 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Sync.Net;
-using Sync.Utils;
-using CustomControls;
+using TalroVel.Sync.Net;
+using TalroVel.Sync.Utils;
+using TalroVel.CustomControls;
 
-namespace Sync
+namespace TalroVel.Sync
 {
     public partial class frmViewer : Form
     {

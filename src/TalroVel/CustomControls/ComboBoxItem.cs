@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Combo box entry that pairs display text with any value and a per-item text colour. ToString

@@ -8,9 +8,9 @@
  */
 using System;
 using System.IO;
-using Sync.Utils;
+using TalroVel.Sync.Utils;
 
-namespace Sync.Cache
+namespace TalroVel.Sync.Cache
 {
     class CacheLocal
     {

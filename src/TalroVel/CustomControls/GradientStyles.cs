@@ -1,4 +1,4 @@
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Direction choices for a button gradient fill.

@@ -4,13 +4,13 @@
  * also be called again later to replace the text. The resize handler keeps the button centered
  * horizontally.
  */
-using Sync.Properties;
-using Sync.Utils;
+using TalroVel.Properties;
+using TalroVel.Sync.Utils;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Sync
+namespace TalroVel.Sync
 {
     public class frmAbout : Form
     {

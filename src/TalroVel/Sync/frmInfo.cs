@@ -7,10 +7,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Sync.Utils;
-using CustomControls;
+using TalroVel.Sync.Utils;
+using TalroVel.CustomControls;
 
-namespace Sync
+namespace TalroVel.Sync
 {
     public class frmInfo : Form
     {

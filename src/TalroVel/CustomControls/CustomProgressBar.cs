@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Progress bar drawn entirely by the control, with gradient track and fill, optional vertical

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace Sync.Utils
+namespace TalroVel.Sync.Utils
 {
     /// <summary>
     /// Wrappers that normalize paths through CorrectPath and log failures instead of throwing.

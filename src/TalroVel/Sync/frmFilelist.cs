@@ -6,16 +6,16 @@
  * first, then shows counts and byte totals in the status strip. OK clears the stop flag, and Save
  * As writes _data to a chosen file.
  */
-using CustomControls;
-using Sync.Files;
-using Sync.Utils;
+using TalroVel.CustomControls;
+using TalroVel.Sync.Files;
+using TalroVel.Sync.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-namespace Sync
+namespace TalroVel.Sync
 {
 	public class frmFilelist : Form
 	{

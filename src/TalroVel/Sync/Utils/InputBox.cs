@@ -4,10 +4,10 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Sync.CustomControls;
-using Sync.Properties;
+using TalroVel.CustomControls;
+using TalroVel.Properties;
 
-namespace Sync.Utils
+namespace TalroVel.Sync.Utils
 {
     [SuppressMessage("Major Code Smell", "S2094:Classes should not be empty", Justification = "Empty class...")]
     [SuppressMessage("Major Code Smell", "S3885:“Assembly.Load” should be used", Justification = "Original code")]

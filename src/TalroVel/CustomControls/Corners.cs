@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
 
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Determines which corners are rounded

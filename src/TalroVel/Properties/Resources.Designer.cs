@@ -1,5 +1,5 @@
-namespace Sync.Properties {
-    public sealed partial class Resources {
+namespace TalroVel.Properties {
+    internal sealed partial class Resources {
         public static System.Drawing.Icon TalroVelPro8 {
             get {
                 object obj = ResourceManager.GetObject("TalroVelPro8", resourceCulture);

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
-using Sync.Files;
-using Sync.Locale;
-using Sync.Utils;
+using TalroVel.Sync.Files;
+using TalroVel.Sync.Locale;
+using TalroVel.Sync.Utils;
 
-namespace Sync.Series
+namespace TalroVel.Sync.Series
 {
     [SuppressMessage("Major Code Smell", "S1104:Fields should not have public accessibility")]
     [SuppressMessage("Minor Code Smell", "S2365:Properties should not make collection or array copies", Justification = "This collection is meant to store data, leaving as-is. Maybe change to IReadOnlyX in .NET Standard?")]

@@ -4,13 +4,13 @@
  */
 using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;
-using Sync.Tools;
+using TalroVel.Sync.Tools;
 
-using Sync.Source;
-using Sync.Utils;
+using TalroVel.Sync.Source;
+using TalroVel.Sync.Utils;
 using System.Diagnostics.Eventing.Reader;
 
-namespace Sync.Autoupdate
+namespace TalroVel.Sync.Autoupdate
 {
     public class AutoUpdateRollback
     {

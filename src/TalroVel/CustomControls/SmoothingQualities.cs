@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace CustomControls
+namespace TalroVel.CustomControls
 {
     /// <summary>
     /// Smoothing choices for button drawing.
