@@ -170,16 +170,6 @@ namespace TalroVel.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon.
-        /// </summary>
-        internal static global::System.Drawing.Icon TalroVelPro8 {
-            get {
-                object obj = ResourceManager.GetObject(h.cz.싷슢(), resourceCulture);
-                return ((global::System.Drawing.Icon)(obj));
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static global::System.Drawing.Bitmap SyncProSkin {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Vars = TalroVel.Vars;
+using Vars = TalroVel.Sync.Vars;
 
 namespace TalroVel.Sync.Series
 {
