@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using TalroVel.Sync;
-using TalroVel.Sync.Classes;
 using TalroVel.Sync.Utils;
 using TalroVel.Sync.Net;
 using TalroVel.Sync.Series;
@@ -470,7 +469,7 @@ namespace TalroVel
             // When the chosen connection type is not offered, it switches: HTTP falls back to
             // passive or active FTP according to the saved setting, and FTP falls back to HTTP.
             if (Vars.UseHTTP && !mnuConnectionHTTP.Enabled) {
-                Vars.UseConnectionType = Settings.Get(Vars.Const_Settings_ConnectionType) ? Vars.ConnectionType.Ftp_Passive : Vars.ConnectionType.Ftp_Active;
+                Vars.UseConnectionType = Settings.Get(Vars.Const_Settings_ConnectionType) ? Vars.ConnectionType.FtpPassive : Vars.ConnectionType.FtpActive;
             } else if (!Vars.UseHTTP && !mnuConnectionFTP.Enabled) {
                 Vars.UseConnectionType = Vars.ConnectionType.Http;
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TalroVel.CustomControls;
+using TalroVel.Properties;
 using TalroVel.Sync;
 using TalroVel.Sync.Customer;
 using TalroVel.Sync.External;
@@ -143,7 +144,7 @@ namespace TalroVel
                 {
                     // Only a customer that is not valid is refetched; on failure the sync is
                     // stopped before any buttons are disabled, so the form stays usable.
-                    if (Vars.CurrentCustomer.UpdateFromServer(bubSilent: true) != CustomerUpdateWarning.Success)
+                    if (Vars.CurrentCustomer.UpdateFromServer(true) != CustomerInfo.UpdateStatus.OK)
                     {
                         lblSingle.Text = Resources.vbNullString;
                         Helper.WriteLog(Vars.CurrentCustomer.Error, true);

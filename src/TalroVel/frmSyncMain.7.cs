@@ -420,7 +420,7 @@ namespace TalroVel
             Vars.Log.Append("Fix HTTPS Protocol Version: Starting...");
 
             // Cancel returns before any elevation check or registry access.
-            if (MsgBox.QuestionOKCancel("V7.57") == DialogResult.Cancel)
+            if (MsgBox.QuestionOKCancel(Vars.Lang.GetString("V7.57")) == DialogResult.Cancel)
             {
                 Vars.Log.Append("Fix HTTPS Protocol Version: User cancelled...");
                 return;

@@ -1,17 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using EnterpriseDT.Net.Ftp;
 
+using TalroVel.Sync.Content;
 using TalroVel.Sync.Customer;
 using TalroVel.Sync.External;
 using TalroVel.Sync.Files;
 using TalroVel.Sync.Locale;
+using TalroVel.Sync.Net;
 using TalroVel.Sync.Utils;
 
 namespace TalroVel.Sync
@@ -24,14 +29,18 @@ namespace TalroVel.Sync
         internal static frmAbout frmAbout;
         internal static frmExternal frmExternal;
 
+        // Localized language (first: the initialisers below read their texts from it)
+        internal static Locale.Locale Lang = new Locale.Locale();
+
         #region Program version and paths
         // Main program version and creator:
         internal static bool IsBeta = false;
+        internal static bool IsDev = false;
         internal static bool UseStaging = false;
         internal static string AppTitle = "TalroVelPro";
         /// <summary>
         /// AppVersion is built during static field initialization, so its stage text comes from
-        /// Lang; fields are initialized in textual order and Lang is declared far below.
+        /// Lang, which is therefore declared first.
         /// </summary>
         internal static string AppVersion = _AppVersion(IsBeta ? Lang.GetString("phrBetaVersion") : Lang.GetString("phrMainVersion"));
         internal static string AppCreator = "Jordan <jsample> Example";
@@ -54,6 +63,9 @@ namespace TalroVel.Sync
         // Customers listing (Name, CustomerInfo)
         internal static SortedDictionary<string, CustomerInfo> listCustomers = new SortedDictionary<string, CustomerInfo>();
 
+        // Content register of each customer (CustomerId, ContentRegister)
+        internal static Dictionary<int, ContentRegister> CReg = new Dictionary<int, ContentRegister>();
+
         // External Applications
         internal static ExternalHandler Externals = null;
 
@@ -72,6 +84,12 @@ namespace TalroVel.Sync
 
         // Locally cached index file
         internal static string CacheFolder = Lang.GetString("phrCacheFolder");
+
+        // Files of a failed auto-update, not copied into StartFolder (hidden value: stands in with its name)
+        internal static string TempUpdateFolder = "TempUpdateFolder";
+
+        // Marks a path of the index that is kept as it is (hidden value: stands in with its name)
+        internal static readonly string Workspace = "Workspace";
 
         // Where to get the auto-update from
         internal static string AutoUpdateRemotePath = Lang.GetString("phrAutoUpdateRemotePath");
@@ -208,6 +226,9 @@ namespace TalroVel.Sync
         // Error occurred during sync?
         internal static bool IsErrorStopped = false;
 
+        // Sync finished, but with errors?
+        internal static bool FinishedWithErrors = false;
+
         // Currently syncing?
         internal static bool IsRunning = false;
 
@@ -237,6 +258,34 @@ namespace TalroVel.Sync
         // Use HTTP instead of FTP
         internal static bool UseHTTP = true;
 
+        internal enum ConnectionType
+        {
+            FtpPassive,
+            FtpActive,
+            Http
+        }
+
+        /// <summary>
+        /// Kept in UseHTTP and FTP_Active, which UseFTP_Active and UseFTP_Passive read back.
+        /// </summary>
+        internal static ConnectionType UseConnectionType
+        {
+            get { return UseHTTP ? ConnectionType.Http : (FTP_Active ? ConnectionType.FtpActive : ConnectionType.FtpPassive); }
+            set
+            {
+                UseHTTP = value == ConnectionType.Http;
+                FTP_Active = value == ConnectionType.FtpActive;
+            }
+        }
+        internal static bool UseFTP_Active => !UseHTTP && FTP_Active;
+        internal static bool UseFTP_Passive => !UseHTTP && !FTP_Active;
+
+        // Handling of local read-only files
+        internal static NetHelper.ReadOnlyModes ReadOnlyMode = NetHelper.ReadOnlyModes.Ask;
+
+        // A selected series asks the server's read-only handling
+        internal static bool RemoteReadOnlyMode = false;
+
         // Configured maximum async threads (HTTP is more reliable)
         internal static readonly int HttpMaxThreads = 2;
         internal static readonly int FtpMaxThreads = 4;
@@ -245,6 +294,18 @@ namespace TalroVel.Sync
         /// the thread count.
         /// </summary>
         internal static int NumThreads = UseHTTP ? HttpMaxThreads : FtpMaxThreads;
+        #endregion
+
+        #region Settings keys
+        // The keys the settings are written under (VerifySync: its menu handler's key)
+        internal const string Const_Settings_Language = "User.GUI.Language";
+        internal const string Const_Settings_AutoLoad = "SyncISI.Autoload";
+        internal const string Const_Settings_Preview = "SyncISI.Preview";
+        internal const string Const_Settings_Threads = "SyncISI.Threads";
+        internal const string Const_Settings_UseCompression = "SyncISI.CompressionEnabled";
+        internal static readonly string Const_Settings_VerifySync = h.dh.akb();
+        // Hidden value (true: passive FTP): stands in with its name
+        internal const string Const_Settings_ConnectionType = "Const_Settings_ConnectionType";
         #endregion
 
         #region Hashed password/Steam key
@@ -291,7 +352,7 @@ namespace TalroVel.Sync
         internal static long Transferred = 0;
 
         // Total download time
-        internal static DateTime StartTime = DateTime.Now;
+        internal static Stopwatch StartTime = new Stopwatch();
 
         // Total unzipped bytes
         internal static long TransUnzip = 0;
@@ -312,8 +373,11 @@ namespace TalroVel.Sync
         internal static Queue<FileObject> listSync = new Queue<FileObject>();
 
         // Files to delete remotely and .pre/checksums
-        internal static HashSet<string> listDelete = new HashSet<string>();
+        internal static HashSet<SyncFileExt> listDelete = new HashSet<SyncFileExt>();
         internal static HashSet<string> listDelDir = new HashSet<string>();
+
+        // Files of the selected series to clean up in any case
+        internal static HashSet<SyncFileExt> listForceCleanUpFiles = new HashSet<SyncFileExt>();
 
         // List of files to prevent deletion due to 'UnusedFiles=0' in INI
         internal static HashSet<string> listKeepFiles = new HashSet<string>();
@@ -326,8 +390,8 @@ namespace TalroVel.Sync
         internal static List<long> listAsyncFilesize = new List<long>();
         internal static List<long> listAsyncFilesizeTransferred = new List<long>();
 
-        internal static Dictionary<string, long> listTransferredSeriesSize = new Dictionary<string, long>();
-        internal static Dictionary<string, long> listTransferredSeriesSizeZ = new Dictionary<string, long>();
+        internal static Dictionary<int, long> listTransferredSeriesSize = new Dictionary<int, long>();
+        internal static Dictionary<int, long> listTransferredSeriesSizeZ = new Dictionary<int, long>();
         #endregion
 
         #region Message flow/order
@@ -344,8 +408,8 @@ namespace TalroVel.Sync
         #endregion
 
         #region Quit by +args from clients/utilities
-        internal static string Auto_Series = "";
-        internal static string Auto_Password = "";
+        internal static string AutoSyncSeries = "";
+        internal static string AutoSyncPassword = "";
         #endregion
 
         #region Customer name filtering
@@ -364,8 +428,11 @@ namespace TalroVel.Sync
         // Printing error details (modals, status label)...
         internal static bool PrintStacktrace = IsBeta;
 
-        // Localized language
-        internal static Locale.Locale Lang = new Locale.Locale();
+        // Log line colour of errors
+        internal static Color HighliteColor = Color.Red;
+
+        // Hidden value: stands in with its name
+        internal static readonly string LogInfoCancel = "LogInfoCancel";
 
         // User locale
         internal static readonly CultureInfo UserCulture = CultureInfo.CurrentCulture;
@@ -382,9 +449,63 @@ namespace TalroVel.Sync
         /// Unix epoch in UTC, unlike the unspecified-kind epoch built in RetrieveLinkerTimestamp.
         /// </summary>
         internal static readonly DateTime DATE_UNIX = new DateTime(1970, 01, 01, 00, 00, 00, DateTimeKind.Utc);
+
+        internal const string EmptyStr = "";
+        internal const string EMPTY = EmptyStr;
+        internal const string Const_Empty = EmptyStr;
+        // Empty: it is the "no error" answer of HttpAccess.GetResponseErrorMessage
+        internal const string MSG_NONE = EmptyStr;
+        internal const string CR = "\r";
+        internal const char LF = '\n';
+        internal const char PIPE = '|';
+        // Separator of remote paths
+        internal const string SEP = "/";
+        internal const string BACKSLASH = "\\";
+        internal const string STR_DOUBLE_SLASH = "//";
+        internal const string DASH = "-";
+        internal const string WILDCARD = "*";
+        internal const string STR_DOOTS = ":";
+        internal const string STR_NTFS = "ntfs";
+        internal const string STR_ZLIB = "zlib";
+        internal const string STR_GZIP = "gzip";
+        internal const string TempExtension = FileBase.TempExtension;
+
+        // Lines that open and close a series in the file index (hidden values: each stands in with its name)
+        internal const string START = "START";
+        internal const string END = "END";
+
+        // Results of HttpAccess.DownloadFile (hidden values: each stands in with its name)
+        internal const string OK = "OK";
+        internal const string ABORT = "ABORT";
         #endregion
 
         #region Common Functions
+        internal static int GetMaxThreads()
+        {
+            return UseHTTP ? HttpMaxThreads : FtpMaxThreads;
+        }
+
+        /// <summary>
+        /// Log lines for the start and the end of the calling method.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string GetLogInfo()
+        {
+            return "> " + CallerName(new StackFrame(1)) + " ";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string GetLogInfoEnd()
+        {
+            return "< " + CallerName(new StackFrame(1)) + " ";
+        }
+
+        private static string CallerName(StackFrame frame)
+        {
+            MethodBase method = frame.GetMethod();
+            return (method == null) ? EmptyStr : method.DeclaringType.Name + "." + method.Name;
+        }
+
         private static string _AppVersion(string sStage)
         {
             Version vrs = new Version(Application.ProductVersion);

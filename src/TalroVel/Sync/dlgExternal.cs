@@ -52,8 +52,8 @@ namespace TalroVel.Sync
             // Styling runs after InitializeComponent, so it replaces the colors the designer set.
             Vars.CurrentCustomer.Styling.ApplyStyling(
                         new System.Collections.Generic.List<CustomControls.CustomButton>() { btnCancel, btnBrowse, btnOK },
-                        new System.Collections.Generic.List<CustomControls.CustomButton>() { },
                         new System.Collections.Generic.List<Control>() { txtName, txtFullFilename, txtArguments, cboAutorun, cboWindowStyle, txtWaittime },
+                        new System.Collections.Generic.List<CustomControls.CustomButton>() { },
                         new System.Collections.Generic.List<Control>() { this, lblName, lblFullFilename, lblArguments, lblAutoRun, lblWindowStyle, lblWaittime, trkWaittime },
                         new System.Collections.Generic.List<CustomControls.CustomProgressBar>() { });
 

@@ -28,8 +28,8 @@ namespace TalroVel.Sync
 
             Vars.CurrentCustomer.Styling.ApplyStyling(
                 new System.Collections.Generic.List<CustomControls.CustomButton>() { btnClose },
-                new System.Collections.Generic.List<CustomControls.CustomButton>() { },
                 new System.Collections.Generic.List<Control>() { txtAbout },
+                new System.Collections.Generic.List<CustomControls.CustomButton>() { },
                 new System.Collections.Generic.List<Control>() { this },
                 new System.Collections.Generic.List<CustomControls.CustomProgressBar>() { });
 

@@ -81,7 +81,7 @@ namespace TalroVel.Sync
 				btnCancel,
 				btnOK,
 				btnFileSaveAs
-			}, new List<CustomButton>(), new List<Control>(), new List<Control>
+			}, new List<Control>(), new List<CustomButton>(), new List<Control>
 			{
 				this,
 				statusStrip1
@@ -119,7 +119,7 @@ namespace TalroVel.Sync
 						item.Customer,
 						text,
 						text2,
-						item.LocalFile,
+						item.LocalFullFile,
 						item.FileDate.ToString(),
 						Helper.FormatFilesize(item.Size)
 					};
@@ -135,12 +135,11 @@ namespace TalroVel.Sync
 				text2 = Vars.Lang.GetString("12-36");
 				string text3 = "";
 				string text4 = "";
-				foreach (string item2 in Vars.listDelete)
+				foreach (SyncFileExt item2 in Vars.listDelete)
 				{
-					// An entry is either "owner|path" or a bare path. With a pipe, index 1 is the
-					// path and index 0 the owner, so "A|C:\x\f.txt" yields owner A and file f.txt
-					// in C:\x.
-					string[] array2 = item2.Split('|');
+					// Index 0 is the owner (the entry's league) and index 1 the path, so league A
+					// with "x\f.txt" yields owner A and file f.txt in x.
+					string[] array2 = new string[] { item2.LeagueName, item2.Name };
 					int num3 = (array2.Length > 1) ? 1 : 0;
 					string directoryName = Path.GetDirectoryName(array2[num3]);
 					string fileName = Path.GetFileName(array2[num3]);
@@ -488,7 +487,7 @@ namespace TalroVel.Sync
 			this.Controls.Add(this.statusStrip1);
 			this.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F);
 			this.ForeColor = System.Drawing.Color.White;
-			this.Icon = global::Sync.Properties.Resources.TalroVelPro8;
+			this.Icon = global::TalroVel.Properties.Resources.TalroVelPro8;
 			this.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
 			this.Name = "frmFilelist";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;

@@ -35,6 +35,13 @@ namespace TalroVel.Sync
         private CustomButton btnInc;
         private CustomButton btnReload;
 
+        // Page frames for SetHTML and SetLoadingHTML, in the window's colours.
+        private const string HtmlHeaderStart = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\"></head>"
+            + "<body style=\"background-color:#1C1C1C; color:#FFFFFF; font-family:'Segoe UI', sans-serif; font-size:9pt;\">";
+        private const string HtmlHeaderEnd = "</body></html>";
+        private const string HtmlHeaderLoadingStart = HtmlHeaderStart + "<p style=\"text-align:center; margin-top:40px;\">";
+        private const string HtmlHeaderLoadingEnd = "</p>" + HtmlHeaderEnd;
+
         /// <summary>
         /// The caller must fill this between construction and Load, because the constructor clears
         /// it and Load reads it only once.
@@ -54,8 +61,8 @@ namespace TalroVel.Sync
 
             Vars.CurrentCustomer.Styling.ApplyStyling(
                 new List<CustomButton> { btnClose, btnFileSaveAs, btnDec, btnInc, btnReload}, 
-                new List<CustomButton>(), 
                 new List<Control> { cboUrl },
+                new List<CustomButton>(), 
                 new List<Control> { this, statusStrip1 },
                 new List<CustomProgressBar>());
 
@@ -95,7 +102,7 @@ namespace TalroVel.Sync
             // Lets the loading page and the label paint before Navigate is issued.
             Application.DoEvents();
 
-            HttpAccess.buildUserAgent();
+            HttpAccess.BuildUserAgentString();
             webHTML.Navigate(obj.ViewerUri, null,  null, "USER-AGENT: " + HttpAccess.mUserAgent);
 
 
@@ -249,7 +256,7 @@ namespace TalroVel.Sync
 
         private void BtnReload_Click(object sender, EventArgs e)
         {
-            HttpAccess.buildUserAgent();
+            HttpAccess.BuildUserAgentString();
             // Rebuilds the user agent, then reloads whatever address the browser shows now; unlike
             // SetUrl it leaves the settings dates untouched.
             string url = webHTML.Url.ToString();

@@ -4,9 +4,7 @@
  */
 using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;
-using TalroVel.Sync.Tools;
 
-using TalroVel.Sync.Source;
 using TalroVel.Sync.Utils;
 using System.Diagnostics.Eventing.Reader;
 

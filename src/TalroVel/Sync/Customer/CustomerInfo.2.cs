@@ -10,7 +10,6 @@ using Codeplex.Data;
 
 using TalroVel.Sync.Utils;
 using TalroVel.Sync.Game;
-using TalroVel.Sync.Items;
 using TalroVel.Sync.Series;
 using TalroVel.Sync.Net;
 

@@ -151,8 +151,8 @@ namespace TalroVel.Sync.Customer
             string response;
             Uri uri;
             // Keeps asking for the config while TryNextServer answers NEXT, moving on to the next
-            // server each time. OK ends with an empty result, and any other answer hands back the
-            // raw response.
+            // server each time. ABORT ends with an empty result, and OK hands back the raw
+            // response.
             while (true)
             {
                 uri = HttpUrlBuilder.GetCfgUri(this, Vars.WebSync_Base);
@@ -165,7 +165,7 @@ namespace TalroVel.Sync.Customer
 
                 response = HttpAccess.GetUriResponse(uri, Vars.frmSync, false);
                 var nextAction = HttpAccess.TryNextServer(response);
-                if (nextAction == HttpAccess.HttpAccessResponse.OK)
+                if (nextAction == HttpAccess.HttpAccessResponse.ABORT)
                 {
                     return string.Empty;
                 }
@@ -239,7 +239,8 @@ namespace TalroVel.Sync.Customer
             FTP_Normal = 1,
             FTP_Compressed = 2,
             HTTP_Normal = 0x4,
-            HTTP_Compressed = 0x8
+            HTTP_Compressed = 0x8,
+            ALL = FTP_Normal | FTP_Compressed | HTTP_Normal | HTTP_Compressed
         }
 
         internal enum UpdateStatus

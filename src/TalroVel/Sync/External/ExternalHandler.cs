@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using TalroVel.Sync.ImageHandler;
-using TalroVel.Sync.SFX;
-using TalroVel.Sync.UI;
 using TalroVel.Sync.Utils;
 
 namespace TalroVel.Sync.External

@@ -590,7 +590,7 @@ namespace TalroVel.Sync.Files
                     return h.dh.zj();
                 }
                 HttpAccess.HttpAccessResponse httpAccessResponse = HttpAccess.TryNextServer(@string);
-                if (httpAccessResponse != HttpAccess.HttpAccessResponse.OK)
+                if (httpAccessResponse != HttpAccess.HttpAccessResponse.ABORT)
                 {
                     // NEXT means this server could not answer, so the loop moves on to the next
                     // one instead of failing.

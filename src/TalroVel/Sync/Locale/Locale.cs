@@ -14,7 +14,7 @@ namespace TalroVel.Sync.Locale
     {
         private const string _DefaultLanguage = "en";
 
-        private string _LangFile = Vars.Lang.GetString("phrEmptyString");
+        private string _LangFile;
         private readonly SortedDictionary<string, string> dictCurrent = new SortedDictionary<string, string>();
         private readonly SortedDictionary<string, string> dictDefault = new SortedDictionary<string, string>();
         private readonly Dictionary<string, string> listLangDef = new Dictionary<string, string>();
@@ -27,6 +27,8 @@ namespace TalroVel.Sync.Locale
         /// </summary>
         public Locale()
         {
+            _LangFile = GetString("phrEmptyString");
+
             // Load/define bundled translations
             SetLanguages();
 
@@ -85,16 +87,16 @@ namespace TalroVel.Sync.Locale
         {
             // GZIP compress the language string to reduce bloat (GetString() has some overhead though)
             listLangDef.Clear();
-            listLangDef.Add(Vars.Lang.GetString("phrLangAutomatic"), Vars.Lang.GetString("phrLangDefault"));
-            listLangDef.Add(_DefaultLanguage,                        Vars.Lang.GetString("phrLangEN"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangDE"),        Vars.Lang.GetString("phrLangGZDE"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangES"),        Vars.Lang.GetString("phrLangGZES"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangFR"),        Vars.Lang.GetString("phrLangGZFR"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangIT"),        Vars.Lang.GetString("phrLangGZIT"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangNL"),        Vars.Lang.GetString("phrLangGZNL"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangRU"),        Vars.Lang.GetString("phrLangGZRU"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangZHCN"),      Vars.Lang.GetString("phrLangGZCN"));
-            listLangDef.Add(Vars.Lang.GetString("phrLangZHTW"),      Vars.Lang.GetString("phrLangGZTW"));
+            listLangDef.Add(GetString("phrLangAutomatic"), GetString("phrLangDefault"));
+            listLangDef.Add(_DefaultLanguage,              GetString("phrLangEN"));
+            listLangDef.Add(GetString("phrLangDE"),        GetString("phrLangGZDE"));
+            listLangDef.Add(GetString("phrLangES"),        GetString("phrLangGZES"));
+            listLangDef.Add(GetString("phrLangFR"),        GetString("phrLangGZFR"));
+            listLangDef.Add(GetString("phrLangIT"),        GetString("phrLangGZIT"));
+            listLangDef.Add(GetString("phrLangNL"),        GetString("phrLangGZNL"));
+            listLangDef.Add(GetString("phrLangRU"),        GetString("phrLangGZRU"));
+            listLangDef.Add(GetString("phrLangZHCN"),      GetString("phrLangGZCN"));
+            listLangDef.Add(GetString("phrLangZHTW"),      GetString("phrLangGZTW"));
         }
 
         public string About()
@@ -108,7 +110,7 @@ namespace TalroVel.Sync.Locale
         /// </summary>
         private string ReadLanguage(string sLanguage)
         {
-            string sLang = Vars.Lang.GetString("phrEmptyString");
+            string sLang = GetString("phrEmptyString");
 
             // Prevent loading missing languages
             if (!listLangDef.ContainsKey(sLanguage))
@@ -117,9 +119,12 @@ namespace TalroVel.Sync.Locale
             }
 
             // Decompress and replace passed string (Overrides locale if locale is defined already)
-            if (sLanguage != Vars.Lang.GetString("phrLangCustom"))
+            if (sLanguage != GetString("phrLangCustom"))
             {
-                sLang = StringCompressor.DecompressString(listLangDef[sLanguage]);
+                // A bundled language whose text is missing holds only its key, which is no
+                // compressed text: the language stays empty and every key resolves to itself.
+                try { sLang = StringCompressor.DecompressString(listLangDef[sLanguage]); }
+                catch (FormatException) { }
             }
             else
             {
@@ -166,6 +171,21 @@ namespace TalroVel.Sync.Locale
         /// </summary>
         public string GetString(string sKey, params object[] args)
         {
+            string sVal = Lookup(sKey);
+
+            // Convert from .pas (Delphi strings) to C#
+            sVal = sVal.Replace(Lookup("phrStringPercentS"), Lookup("phrStringArg")).Replace(Lookup("phrStringPercentD"), Lookup("phrStringArg"));
+
+            // Is this argument formatted for variable? e.g. : "myUrl.com{0}" vs "myUrl.com/"
+            if (args.Length > 0)
+            {
+                sVal = string.Format(sVal, args);
+            }
+            return sVal;
+        }
+
+        private string Lookup(string sKey)
+        {
             string sVal = sKey;
 
             // Override by index if not found...
@@ -176,15 +196,6 @@ namespace TalroVel.Sync.Locale
             else if (dictDefault.ContainsKey(sKey))
             {
                 sVal = dictDefault[sKey];
-            }
-
-            // Convert from .pas (Delphi strings) to C#
-            sVal = sVal.Replace(Vars.Lang.GetString("phrStringPercentS"), Vars.Lang.GetString("phrStringArg")).Replace(Vars.Lang.GetString("phrStringPercentD"), Vars.Lang.GetString("phrStringArg"));
-
-            // Is this argument formatted for variable? e.g. : "myUrl.com{0}" vs "myUrl.com/"
-            if (args.Length > 0)
-            {
-                sVal = string.Format(sVal, args);
             }
             return sVal;
         }
@@ -268,7 +279,7 @@ namespace TalroVel.Sync.Locale
         private void InitDictionary()
         {
             // Array of language lines
-            string sLang = Vars.Lang.GetString("phrEmptyString");
+            string sLang = GetString("phrEmptyString");
 
             if (Language.Length == 0)
                 return;
@@ -281,7 +292,7 @@ namespace TalroVel.Sync.Locale
             {
                 foreach (string sLine in sLang.Split('\n'))
                 {
-                    if (sLine.Trim().Length > 0 && sLine.Contains(Vars.Lang.GetString("phrSpace")) && !sLine.Trim().StartsWith(Vars.Lang.GetString("phrComment")) && !sLine.Trim().StartsWith(Vars.Lang.GetString("phrCommentSingleQuote")) && !sLine.Trim().StartsWith(Vars.Lang.GetString("phrCommentDouble")))
+                    if (sLine.Trim().Length > 0 && sLine.Contains(GetString("phrSpace")) && !sLine.Trim().StartsWith(GetString("phrComment")) && !sLine.Trim().StartsWith(GetString("phrCommentSingleQuote")) && !sLine.Trim().StartsWith(GetString("phrCommentDouble")))
                     {
                         string[] kv = sLine.Trim().Split(new char[] { ';' }, 2);
                         string key = kv[0].Trim();
@@ -299,7 +310,7 @@ namespace TalroVel.Sync.Locale
                         }
                         catch (Exception err)
                         {
-                            MsgBox.Error(Vars.Lang.GetString("phrLocaleErrorPrefix") + key + Vars.Lang.GetString("phrLocaleErrorSeparator") + value, err.Message);
+                            MsgBox.Error(GetString("phrLocaleErrorPrefix") + key + GetString("phrLocaleErrorSeparator") + value, err.Message);
                         }
                     }
                 }

@@ -46,6 +46,10 @@ namespace TalroVel.Sync.Net
         }
 
         protected static readonly object _locker = new object();
+        // Pieces of the debug log lines: start/end marker, class name, "." and method name.
+        protected const string _DBG_START = "_DBG_START";
+        protected const string _DBG_END = "_DBG_END";
+        protected const string _PERIOD = ".";
         protected readonly string _className = StrRes.CLASS_WEBCLIENT;
         protected readonly ClassType _classType = ClassType.HTTP;
 

@@ -5,14 +5,13 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using EnterpriseDT.Net.Ftp;
-using TalroVel.Language;
 using TalroVel.Sync;
 using TalroVel.Sync.Files;
 using TalroVel.Sync.Utils;
 
 namespace TalroVel.Sync.Net
 {
-	internal class AsyncFTP2 : AsyncBase
+	internal partial class AsyncFTP2 : AsyncBase
 	{
 		private string _cwd = "";
 		private bool _didCheckCompressFolder;

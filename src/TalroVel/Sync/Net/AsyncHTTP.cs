@@ -28,7 +28,7 @@ namespace TalroVel.Sync.Net
         /// The handlers are attached once, here, and they write the same instance fields that
         /// Download reads, so an instance tracks only one transfer at a time.
         /// </summary>
-        public AsyncHTTP(ref Queue<FileObject> queue, int ftp_timeout, bool requestCompressed) : base(ref queue, ftp_timeout, requestCompressed, ClassType.HTTP)
+        public AsyncHTTP(ref Queue<FileObject> queue, int ftp_timeout, bool requestCompressed) : base(queue, ftp_timeout, requestCompressed, ClassType.HTTP)
         {
             Vars.Log.Append(h.dh.bom() + _className + h.dh.aau() + MethodBase.GetCurrentMethod().Name);
             _webClient.DownloadFileCompleted += DownloadFileCompleted_EventHandler;

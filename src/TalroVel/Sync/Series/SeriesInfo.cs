@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 
 using TalroVel.Sync.Files;
 using TalroVel.Sync.Locale;
+using TalroVel.Sync.Net;
 using TalroVel.Sync.Utils;
 
 namespace TalroVel.Sync.Series
@@ -24,6 +25,7 @@ namespace TalroVel.Sync.Series
         public ShowMode ChangeLogMode = ShowMode.None;
         public HashSet<SyncFile> Files = new HashSet<SyncFile>();
         public int ID = 0;
+        public List<string> ForceCleanUpFiles = new List<string>();
         public List<string> ForceCleanUpSubDirs = new List<string>();
         /// <summary>
         /// DATE_ZERO means the series has not been indexed yet.
@@ -38,6 +40,7 @@ namespace TalroVel.Sync.Series
         /// </summary>
         public DateTime ReadmeIndex = Vars.DATE_ZERO;
         public ShowMode ReadmeMode = ShowMode.None;
+        public NetHelper.ReadOnlyModes ReadOnlyMode = NetHelper.ReadOnlyModes.Ask;
         public bool RemoveUnusedFiles = false;
         public List<string> RemoveUnusedSubDirs = new List<string>();
         public int Revision = 0;

@@ -1,3 +1,4 @@
+using TalroVel.Properties;
 using Microsoft.Win32;
 using System.Diagnostics.CodeAnalysis;
 
@@ -39,7 +40,7 @@ namespace TalroVel.Sync.Utils
             if (release >= 378675) return new System.Version(Resources.DotNetVersid_378675);
             if (release >= 378389) return new System.Version(Resources.DotNetVersid_378389);
 
-            return new System.Version(Resources.DotNetVersid_no_4_5_or_later);
+            return System.Version.TryParse(Resources.DotNetVersid_no_4_5_or_later, out System.Version version) ? version : null;
         }
     }
 }

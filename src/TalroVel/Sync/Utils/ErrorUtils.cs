@@ -1,3 +1,4 @@
+using TalroVel.Properties;
 using System;
 
 namespace TalroVel.Sync.Utils

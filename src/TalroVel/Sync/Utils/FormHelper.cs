@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using TalroVel.Properties;
 
 namespace TalroVel.Sync.Utils
 {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using TalroVel.Sync.Customer;
@@ -739,7 +741,7 @@ namespace TalroVel.Sync.Utils
         /** 
          * int parser 
          */
-        public static int ParseInt(string val, int defaultVal)
+        public static int ParseInt(string val, int defaultVal = 0)
         {
             int res;
 
@@ -898,6 +900,136 @@ namespace TalroVel.Sync.Utils
             }
 
             return defaultValue;
+        }
+
+        /** 
+         * DynamicJson reader: the value of key converted to the type of defaultValue
+         */
+        public static dynamic GetValueFromDynamicJson(dynamic json, string key, object defaultValue)
+        {
+            try
+            {
+                // A missing key, a null value, an empty string or a value that does not convert
+                // all give defaultValue.
+                if (json == null || !json.IsDefined(key))
+                {
+                    return defaultValue;
+                }
+
+                object value = json[key];
+
+                if (value == null || (value is string && ((string)value).Length == 0))
+                {
+                    return defaultValue;
+                }
+
+                return ConvertDynamicValue(value, defaultValue);
+            }
+            catch
+            {
+            }
+
+            return defaultValue;
+        }
+
+        /** 
+         * DynamicJson field reader (same rules as GetValueFromDynamicJson)
+         */
+        public static dynamic ReadDynamicField(dynamic json, string key, object defaultValue)
+        {
+            return GetValueFromDynamicJson(json, key, defaultValue);
+        }
+
+        /** 
+         * DynamicJson value or default (same rules as GetValueFromDynamicJson); the key stays in
+         * the object
+         */
+        public static dynamic Pop(dynamic json, string key, object defaultValue)
+        {
+            return GetValueFromDynamicJson(json, key, defaultValue);
+        }
+
+        private static object ConvertDynamicValue(object value, object defaultValue)
+        {
+            if (defaultValue == null)
+            {
+                return value;
+            }
+
+            Type type = defaultValue.GetType();
+
+            if (type == typeof(string))
+            {
+                return Convert.ToString(value, CultureInfo.InvariantCulture);
+            }
+
+            if (type == typeof(DateTime))
+            {
+                return ConvertToDateTime(value, (DateTime)defaultValue);
+            }
+
+            if (type.IsEnum)
+            {
+                // Enums come as numbers; a name is accepted as well.
+                if (value is string)
+                {
+                    return Enum.Parse(type, (string)value, true);
+                }
+                return Enum.ToObject(type, Convert.ToInt64(value, CultureInfo.InvariantCulture));
+            }
+
+            if (defaultValue is IList && type.IsGenericType)
+            {
+                // A JSON array becomes a new list of the default's item type, e.g. List<string> or
+                // List<int>; anything but an array gives the default.
+                if (value is string)
+                {
+                    return defaultValue;
+                }
+
+                Type itemType = type.GetGenericArguments()[0];
+                IList list = (IList)Activator.CreateInstance(type);
+                foreach (object item in (dynamic)value)
+                {
+                    list.Add(Convert.ChangeType(item, itemType, CultureInfo.InvariantCulture));
+                }
+                return list;
+            }
+
+            if (value is IConvertible)
+            {
+                return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            }
+
+            return value;
+        }
+
+        /** 
+         * DateTime converter: a DateTime stays as it is, a number (or numeric text) is read as a
+         * unix timestamp in seconds, other text goes through ParseDateTime
+         */
+        public static DateTime ConvertToDateTime(object value, DateTime defaultVal)
+        {
+            if (value == null)
+            {
+                return defaultVal;
+            }
+
+            if (value is DateTime)
+            {
+                return (DateTime)value;
+            }
+
+            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+            double seconds;
+
+            // As in ParseTimestamp, zero and negative timestamps give defaultVal.
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+            {
+                return (seconds > 0) ? Vars.DATE_UNIX.AddSeconds(seconds) : defaultVal;
+            }
+
+            return ParseDateTime(text, defaultVal);
         }
 
         public static bool CheckAbort(string funcName)

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using TalroVel.Sync.Files;
+using TalroVel.Sync.Net;
 
 namespace TalroVel.Sync.Utils
 {
@@ -112,7 +114,7 @@ namespace TalroVel.Sync.Utils
             return false;
         }
 
-        public static void FileResetReadOnly(string path)
+        public static bool FileResetReadOnly(string path)
         {
             path = CorrectPath(path);
             try
@@ -122,11 +124,13 @@ namespace TalroVel.Sync.Utils
                 {
                     fileInfo.Attributes &= ~FileAttributes.ReadOnly;
                 }
+                return true;
             }
             catch (Exception e)
             {
                 Vars.Log.Append(Vars.Lang.GetString("phrFileResetReadOnly") + path + Vars.Lang.GetString("phrGetFilesErrorModifier") + e.Message);
             }
+            return false;
         }
 
         /// <summary>
@@ -174,6 +178,21 @@ namespace TalroVel.Sync.Utils
         }
 
         /// <summary>
+        /// Deletes the game file of a sync entry. With checkReadOnly a read-only file first goes
+        /// through NetHelper.CheckReadOnly as a delete conflict, which may ask the user and clears
+        /// the flag on overwrite; any other answer keeps the file and gives false.
+        /// </summary>
+        public static bool FileDeleteReadOnly(SyncFileExt syncFile, bool checkReadOnly)
+        {
+            FileObject fileObject = new FileObject(syncFile);
+            if (checkReadOnly && NetHelper.CheckReadOnly(fileObject, 0, NetHelper.DialogType.Delete) != NetHelper.CheckReadOnlyResult.Overwrite)
+            {
+                return false;
+            }
+            return FileDelete(fileObject.LocalFullFile);
+        }
+
+        /// <summary>
         /// The separator is added only to a non-empty result, so an empty path stays empty.
         /// </summary>
         public static string CorrectPath(string path, bool appendSlash)
@@ -189,7 +208,7 @@ namespace TalroVel.Sync.Utils
         /// <summary>
         /// Unifies both slash styles, drops empty segments and every '..' segment, then rejoins. A
         /// leading drive segment ending in ':' gets a separator so Path.Combine yields a rooted
-        /// path; a leading slash or UNC prefix is lost, so the result is relative. Null or empty
+        /// path; a leading slash is kept (a UNC prefix shrinks to one separator). Null or empty
         /// input gives an empty string.
         /// </summary>
         public static string CorrectPath(string path)
@@ -205,7 +224,7 @@ namespace TalroVel.Sync.Utils
             {
                 array[0] += Path.DirectorySeparatorChar;
             }
-            return Path.Combine(array);
+            return (path.StartsWith(Path.DirectorySeparatorChar.ToString()) ? Path.DirectorySeparatorChar.ToString() : string.Empty) + Path.Combine(array);
         }
     }
 }

@@ -53,6 +53,17 @@ namespace TalroVel.Sync.Utils
         private string _Filename = Vars.EMPTY;
 
         /// <summary>
+        /// Absolute path of the ini file; empty when no file is named (stream content)
+        /// </summary>
+        public string FullPath
+        {
+            get
+            {
+                return (_Filename.Length > 0) ? System.IO.Path.GetFullPath(_Filename) : Vars.EMPTY;
+            }
+        }
+
+        /// <summary>
         /// Dictionnary for all keys in ini file
         /// </summary>
         private SortedDictionary<string, IniItem> dict = new SortedDictionary<string, IniItem>();

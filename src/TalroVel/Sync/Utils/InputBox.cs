@@ -33,8 +33,8 @@ namespace TalroVel.Sync.Utils
 
             // Branded form, otherwise this uses the old installation colors...
             Vars.CurrentCustomer.Styling.ApplyStyling(new List<CustomButton> { buttonCancel, buttonOk },
-                                                      new List<CustomButton> { },
                                                       new List<Control> { textBox },
+                                                      new List<CustomButton> { },
                                                       new List<Control> { form, label },
                                                       new List<CustomProgressBar> { });
 

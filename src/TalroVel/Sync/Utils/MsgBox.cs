@@ -23,11 +23,11 @@ namespace TalroVel.Sync.Utils
         {
             Show(msg, Vars.AppCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
-        internal static DialogResult QuestionOKCancel(string msg, MessageBoxDefaultButton defaultButton)
+        internal static DialogResult QuestionOKCancel(string msg, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
         {
             return Show(msg, Vars.AppCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, defaultButton);
         }
-        internal static DialogResult QuestionYesNo(string msg, MessageBoxDefaultButton defaultButton)
+        internal static DialogResult QuestionYesNo(string msg, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
         {
             return Show(msg, Vars.AppCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, defaultButton);
         }

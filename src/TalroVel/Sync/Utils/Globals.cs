@@ -1,0 +1,10 @@
+namespace TalroVel.Sync.Utils
+{
+    internal static class Globals
+    {
+        internal static class String
+        {
+            public const string Empty = "";
+        }
+    }
+}
