@@ -4,8 +4,8 @@
 # computed from a data folder (layout and league ini notes: stubs/sample/README.md).
 # Reached as an HTTP proxy (http_proxy=http://127.0.0.1:PORT): requests come as absolute URIs for
 # any host name and are routed by the path pieces found in host+path and by the query keys.
-# Usage: python3 syncservice.py [DATA_FOLDER] [PORT]   (defaults: ../sample/service, 8642)
-import datetime, gzip, hashlib, json, os, random, string, sys, threading, zlib
+# Usage: python3 syncservice.py [--port 8642] [--data ../sample/service]   (--port 0: any free port)
+import argparse, datetime, gzip, hashlib, json, os, random, string, threading, zlib
 from base64 import b64decode, b64encode
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import unquote, urlsplit
@@ -101,6 +101,7 @@ class League:
                 info.setdefault('BaseDir', base)
                 info['_dir'] = os.path.join(sdir, base)
                 self.series.append(info)
+        self.series.sort(key=lambda s: int(s.get('ID', 0)))
 
     def matches(self, ui):
         return (self.id > 0 and ui == str(self.id)) or b64d(ui) == self.cfg.get('User')
@@ -114,6 +115,7 @@ class League:
     def page(self, name, lang=None):
         # a viewer page, with a per-language variant first (readme.de.html)
         stem, ext = os.path.splitext(name)
+        lang = lang if lang and lang.replace('-', '').isalnum() else None
         for cand in ([stem + '.' + lang + ext] if lang else []) + [name]:
             if os.path.isfile(cand):
                 return cand
@@ -140,7 +142,8 @@ def find_league(data, q):
     if lg.cfg.get('Active', True) is False:
         return None, NOT_ACTIVE
     if lg.cfg.get('Expires') and lg.cfg['Expires'] < datetime.date.today().isoformat():
-        return None, EXPIRED + ':' + lg.cfg['Expires']
+        # read back by Helper.ParseDateTime ("yyyy-MM-dd HH:mm:ss")
+        return None, EXPIRED + ':' + (lg.cfg['Expires'] + ' 00:00:00')[:19]
     if lg.cfg.get('Locked'):
         return None, LOCKED
     return lg, None
@@ -219,8 +222,12 @@ def series_file(lg, q):
 
 def record(lg, kind, q):
     with STATS_LOCK:
-        STATS.setdefault(os.path.basename(lg.folder), {}).setdefault(kind, []).append(
-            {k: v for k, v in q.items() if k not in ('up',)})
+        mine = STATS.setdefault(os.path.basename(lg.folder), {})
+        mine.setdefault(kind, []).append({k: v for k, v in q.items() if k != 'up'})
+        if kind == 'transfers':  # bytes per series: transferred (ts) and over the wire (tsz)
+            tot = mine.setdefault('totals', {}).setdefault(q.get('sid', '0'), [0, 0])
+            tot[0] += int(q.get('ts') or 0)
+            tot[1] += int(q.get('tsz') or 0)
 
 
 class Handler(BaseHTTPRequestHandler):
@@ -236,7 +243,7 @@ class Handler(BaseHTTPRequestHandler):
         target = (host + u.path).lower()
         try:
             self.route(target, u.path, q)
-        except Exception as e:  # pragma: no cover - reported as the service's system error
+        except Exception as e:  # reported as the service's system error
             self.answer(500, (SYSTEM + ' ' + repr(e)).encode())
 
     def answer(self, code, body, ctype='text/plain; charset=utf-8', headers=(), compress_ok=True):
@@ -320,12 +327,14 @@ class Handler(BaseHTTPRequestHandler):
 
 
 def main():
-    here = os.path.dirname(os.path.abspath(__file__))
-    data = sys.argv[1] if len(sys.argv) > 1 else os.path.join(here, '..', 'sample', 'service')
-    port = int(sys.argv[2]) if len(sys.argv) > 2 else 8642
-    srv = ThreadingHTTPServer(('127.0.0.1', port), Handler)
-    srv.data = os.path.abspath(data)
-    print('sync service stand-in on 127.0.0.1:%d, data %s' % (port, srv.data), flush=True)
+    ap = argparse.ArgumentParser(description='Stand-in for the league sync web service (HTTP proxy form).')
+    ap.add_argument('--port', type=int, default=8642)
+    ap.add_argument('--data', default=os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'sample', 'service'))
+    args = ap.parse_args()
+    srv = ThreadingHTTPServer(('127.0.0.1', args.port), Handler)
+    srv.data = os.path.abspath(args.data)
+    # the first line names the port, so a test can start it with --port 0 and read the port back
+    print('sync service stand-in on 127.0.0.1:%d, data %s' % (srv.server_port, srv.data), flush=True)
     srv.serve_forever()
 
 
