@@ -161,7 +161,7 @@ def page_mode(s, key, page):
 
 def config(lg, q):
     c = lg.cfg
-    conf = {'RequiredSyncVersion': c.get('RequiredSyncVersion', '1.0.0.0'), 'CustomerId': lg.id,
+    conf = {'RequiredSyncVersion': c.get('RequiredSyncVersion', '8.0.0.0'), 'CustomerId': lg.id,
             'Customer': c.get('Customer', c.get('User', '')), 'LeagueName': c.get('LeagueName', c.get('User', '')),
             'CompressionType': c.get('CompressionType', 'zlib'), 'Properties': c.get('Properties', 15),
             'Announcements': lg.page(os.path.join(lg.folder, 'announcements.html')) is not None,

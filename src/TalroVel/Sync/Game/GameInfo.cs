@@ -599,19 +599,20 @@ internal class GameInfo
         this.SupportedGames = new List<string>();
         var methods = new List<MethodInfo>();
         // Detection is driven by reflection: every private, parameterless instance method whose
-        // name starts with the h.dh.ccp() prefix and whose return type name matches h.dh.ccq()
-        // counts as a supported game. Adding a new Is_ method is enough to register it, and
+        // name starts with the prefix of the Is_ methods and that returns bool counts as a
+        // supported game. Adding a new Is_ method is enough to register it, and
         // renaming one changes both the detection key and the entry in SupportedGames.
         var classMethodInfos = this.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.OptionalParamBinding);
 
+        string prefix = nameof(Is_ACTC).Substring(0, 3);
         foreach (var methodInfo in classMethodInfos)
         {
-            if (methodInfo.Name.StartsWith(h.dh.ccp()) && methodInfo.GetParameters().Length == 0 && methodInfo.ReturnType.Name.Equals(h.dh.ccq()))
+            if (methodInfo.Name.StartsWith(prefix) && methodInfo.GetParameters().Length == 0 && methodInfo.ReturnType == typeof(bool))
             {
                 // An empty simToDetect selects every detector. Otherwise only the method whose
                 // name equals the prefix plus the sim, compared case-insensitively, is returned.
                 // SupportedGames is filled either way, so it always lists every detector.
-                if (simToDetect.Length == 0 || (simToDetect.Length > 0 && methodInfo.Name.Equals(h.dh.ccp() + simToDetect, StringComparison.OrdinalIgnoreCase)))
+                if (simToDetect.Length == 0 || (simToDetect.Length > 0 && methodInfo.Name.Equals(prefix + simToDetect, StringComparison.OrdinalIgnoreCase)))
                 {
                     methods.Add(methodInfo);
                 }
@@ -1694,8 +1695,8 @@ internal class GameInfo
             this.DediCanBeStarted = InInstallFolder(this.DediName);
         }
 
-        // Sim is non-empty only when one of the two branches above matched.
-        if (Sim.Length > 0)
+        // Sim differs from its reset value only when one of the two branches above matched.
+        if (Sim != h.dh.zj())
         {
             //Due to Steam launch support, user data folder is not the same as installation folder
             this.DocumentsDir = Path.Combine(Vars.UserDocuments, h.dh.ckm(), h.dh.ckf());

@@ -53,6 +53,8 @@ namespace TalroVel.Sync.Locale
             get
             {
                 CultureInfo UserCulture = CultureInfo.CurrentCulture;
+                // A name built from texts that name no culture keeps the system's culture.
+                try {
                 if (Language == Vars.Lang.GetString("phrLangCustom"))
                 {
                     // Check for overrides...
@@ -67,6 +69,7 @@ namespace TalroVel.Sync.Locale
                     // Else override current culture if translation doesn't match
                     UserCulture = new CultureInfo(Language + Vars.Lang.GetString("phrCultureSeparator") + Language.ToUpperInvariant());
                 }
+                } catch (CultureNotFoundException) { }
 
                 return UserCulture;
             }
