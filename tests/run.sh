@@ -4,6 +4,8 @@
 set -eo pipefail
 cd "$(dirname "$0")/.."
 export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1 MONO_IOMAP=all
+# The program keeps its settings under XDG_DATA_HOME: a fresh folder for each run.
+export XDG_DATA_HOME=$(mktemp -d)
 dotnet build tests/TalroVel.Tests/TalroVel.Tests.csproj -nologo -v q -c Debug
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
