@@ -477,7 +477,7 @@ namespace TalroVel
             try
             {
                 // try catch here avoid new exception "being handled on object was disposed" :)
-                if (Controls[element] != null && Controls[element].InvokeRequired)
+                if (InvokeRequired)
                 {
                     var d = new DelegateUpdateFrmSyncMain(InvokedUpdateFrmSyncMain);
                     Invoke(d, element, what, val);
