@@ -374,7 +374,7 @@ namespace TalroVel.Sync.Net
         /// </summary>
         protected ProcessDownloadResult PrepareDownload()
         {
-            NetHelper.CheckReadOnlyResult checkReadOnlyResult = NetHelper.CheckReadOnly(_fileObject, _threadNr, NetHelper.DialogType.Overwrite);
+            NetHelper.CheckReadOnlyResult checkReadOnlyResult = (NetHelper.CheckReadOnlyResult)Vars.frmSync.Invoke((Func<NetHelper.CheckReadOnlyResult>)(() => NetHelper.CheckReadOnly(_fileObject, _threadNr, NetHelper.DialogType.Overwrite)));
             switch (checkReadOnlyResult)
             {
                 case NetHelper.CheckReadOnlyResult.Abort:
