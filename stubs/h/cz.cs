@@ -51,7 +51,6 @@ namespace h
         internal static string 싷싴() { return "싷싴"; }
         internal static string 싷싸() { return "싷싸"; }
         internal static string 싻() { return "싻"; }
-        internal static string 싾싃() { return "싾싃"; }
         internal static string 쌇싏() { return "쌇싏"; }
     }
 }

@@ -306,7 +306,7 @@ namespace TalroVel.Sync.Cache
                 string sFolder = IOHelper.CorrectPath(IOHelper.CorrectPath(Vars.StartFolder, true)
                                                     + CacheFolder, true);
                 if (IOHelper.DirExists(sFolder)) {
-                    foreach (string FullPath in Directory.GetFiles(sFolder, h.cz.싾싃() + CacheExtension)) {
+                    foreach (string FullPath in Array.FindAll(Directory.GetFiles(sFolder), f => f.EndsWith(CacheExtension))) {
                         Vars.Log.Append(h.cz.싷싧() + FullPath);
 
                         // check if the file is readonly
