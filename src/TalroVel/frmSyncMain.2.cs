@@ -41,7 +41,7 @@ namespace TalroVel
 			
 			InitDownloadMenu();
 			
-			Sync.Vars.ReadOnlyMode = (Sync.Net.NetHelper.ReadOnlyModes)Sync.Utils.Settings.Get(SettingKey.ReadonlyMode);
+			Set_mnuReadOnly((Sync.Net.NetHelper.ReadOnlyModes)Sync.Utils.Settings.Get(SettingKey.ReadonlyMode));
 			Sync.Vars.ForceChecksums = Sync.Utils.Settings.Get(SettingKey.ForceChecksums);
 			
 			mnuMainServer.Checked = Sync.Vars.ForceMasterServer;
