@@ -106,23 +106,23 @@ namespace TalroVel.Sync
             webHTML.Navigate(obj.ViewerUri, null,  null, "USER-AGENT: " + HttpAccess.mUserAgent);
 
 
-            // For readme and series entries, the series date is written only when it is set (not
+            // For readme and change log entries, the series date is written only when it is set (not
             // DATE_ZERO) and differs from the stored value, but Save runs every time regardless.
             if (obj.Type == ViewerInfo.ViewerInfoType.Readme)
             {
                 if (Vars.CurrentCustomer.Series[obj.Id].ReadmeIndex != Vars.DATE_ZERO &&
-            Vars.CurrentCustomer.Ini.ReadDateTime("Series " + obj.Id.ToString(), "ReadIndex") != Vars.CurrentCustomer.Series[obj.Id].ReadmeIndex)
+            Vars.CurrentCustomer.Ini.ReadDateTime("Series" + obj.Id.ToString(), "LastReadmeLook") != Vars.CurrentCustomer.Series[obj.Id].ReadmeIndex)
                 {
-                    Vars.CurrentCustomer.Ini.Write("Series " + obj.Id.ToString(), "ReadIndex", Vars.CurrentCustomer.Series[obj.Id].ReadmeIndex);
+                    Vars.CurrentCustomer.Ini.Write("Series" + obj.Id.ToString(), "LastReadmeLook", Vars.CurrentCustomer.Series[obj.Id].ReadmeIndex);
                 }
             }
 
-            if (obj.Type == ViewerInfo.ViewerInfoType.Series)
+            if (obj.Type == ViewerInfo.ViewerInfoType.Changelog)
             {
                 if (Vars.CurrentCustomer.Series[obj.Id].LastIndexed != Vars.DATE_ZERO &&
-                   Vars.CurrentCustomer.Ini.ReadDateTime("Series " + obj.Id.ToString(), "BuiltIndex") != Vars.CurrentCustomer.Series[obj.Id].LastIndexed)
+                   Vars.CurrentCustomer.Ini.ReadDateTime("Series" + obj.Id.ToString(), "LastChangelogLook") != Vars.CurrentCustomer.Series[obj.Id].LastIndexed)
                 {
-                    Vars.CurrentCustomer.Ini.Write("Series " + obj.Id.ToString(), "BuiltIndex", Vars.CurrentCustomer.Series[obj.Id].LastIndexed);
+                    Vars.CurrentCustomer.Ini.Write("Series" + obj.Id.ToString(), "LastChangelogLook", Vars.CurrentCustomer.Series[obj.Id].LastIndexed);
                 }
             }
 
