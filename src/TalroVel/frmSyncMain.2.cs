@@ -102,13 +102,13 @@ namespace TalroVel
 			mnuContextGameProfile.Visible = false;
 			if (Sync.Vars.gInfo.Profiles.Count > 0)
 			{
-				var currProfile = Sync.Vars.CurrentCustomer.Ini.ReadString("GAME:" + Sync.Vars.gInfo.Sim, "profile");
+				var currProfile = Sync.Vars.CurrentCustomer.Ini.ReadString(h.dh.aky() + Sync.Vars.gInfo.Sim, h.dh.aui());
 				
 				mnuContextGameProfile.Visible = true;
 				foreach (var profileName in Sync.Vars.gInfo.Profiles.Keys)
 				{
 					var dditem = new ToolStripMenuItem(profileName);
-					dditem.Tag = new Sync.Game.GameContextTag("profile", profileName);
+					dditem.Tag = new Sync.Game.GameContextTag(h.dh.ala(), profileName);
 					dditem.Click += mnuContextGame_Click;
 					// A single profile is always checked, even if none is saved.
 					if ((currProfile == profileName) || (Sync.Vars.gInfo.Profiles.Count == 1))
@@ -131,9 +131,9 @@ namespace TalroVel
 					if ((curoption.Value.Type == Sync.Game.GameOptionInfo.InfoType.Both) || (useDedi && (curoption.Value.Type == Sync.Game.GameOptionInfo.InfoType.Server) || (!useDedi && (curoption.Value.Type == Sync.Game.GameOptionInfo.InfoType.Client))))
 					{
 						var dditem = new ToolStripMenuItem(curoption.Value.Name);
-						dditem.Tag = new Sync.Game.GameContextTag("option", curoption.Key);
+						dditem.Tag = new Sync.Game.GameContextTag(h.dh.alb(), curoption.Key);
 						dditem.Click += mnuContextGame_Click;
-						dditem.Checked = Sync.Vars.CurrentCustomer.Ini.ReadBool("GAME:" + Sync.Vars.gInfo.Sim, "option_" + curoption.Key);
+						dditem.Checked = Sync.Vars.CurrentCustomer.Ini.ReadBool(h.dh.aky() + Sync.Vars.gInfo.Sim, h.dh.alc() + curoption.Key);
 						mnuContextGameOption.DropDownItems.Add(dditem);
 					}
 				}
@@ -146,12 +146,12 @@ namespace TalroVel
 			var dedis = Sync.Vars.CurrentCustomer.GetDediServersBySim(Sync.Vars.gInfo);
 			if (dedis.Count > 0)
 			{
-				var currDedi = Sync.Vars.CurrentCustomer.Ini.ReadString("GAME:" + Sync.Vars.gInfo.Sim, "dedi");
+				var currDedi = Sync.Vars.CurrentCustomer.Ini.ReadString(h.dh.aky() + Sync.Vars.gInfo.Sim, h.dh.auj());
 				
 				mnuContextGameJoin.Visible = true;
 				
 				var dditem = new ToolStripMenuItem(Sync.Vars.Lang.GetString("NotJoinServer"));
-				dditem.Tag = new Sync.Game.GameContextTag("dedi", "disabled");
+				dditem.Tag = new Sync.Game.GameContextTag(h.dh.alf(), "disabled");
 				dditem.Click += mnuContextGame_Click;
 				// Checks the "not join" entry when the saved value is "disabled" in any case or is
 				// blank. The password item is enabled only when a server is chosen.
@@ -174,12 +174,10 @@ namespace TalroVel
 							// series name and server name. One item is made per series of each
 							// server.
 							dditem = new ToolStripMenuItem(dedi.ToString() + ", ID: " + serinfo.ID.ToString());
-							dditem.Tag = new Sync.Game.GameContextTag("dedi", dedi.Name);
+							dditem.Tag = new Sync.Game.GameContextTag(h.dh.alf(), dedi.Name);
 							dditem.Text = usetext;
 							dditem.Click += mnuContextGame_Click;
-							// Compares against the tag's ToString, so the saved "dedi" value must
-							// match how GameContextTag formats itself.
-							if (dditem.Tag.ToString() == currDedi)
+							if (((Sync.Game.GameContextTag)dditem.Tag).Name == currDedi)
 							{
 								dditem.Checked = true;
 								btnStartGame_SetCaption(usetext);
