@@ -51,7 +51,8 @@ namespace TalroVel
         // messages of the HTTPS/TLS repair
         public const string FixHttpsWarning = "FixHttpsWarning";
         public const string FixHttpsNothing = "FixHttpsNothing";
-        public const string FixHttpsOK = "FixHttpsOK";
+        // holds the number of values set (Program.FixHttps: "3 gives the OK message with 3")
+        public const string FixHttpsOK = "FixHttpsOK {0}";
         public const string FixHttpsError = "FixHttpsError";
         public const string FixHttpsNeedsAdmin = "FixHttpsNeedsAdmin";
     }

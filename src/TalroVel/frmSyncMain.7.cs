@@ -458,16 +458,16 @@ namespace TalroVel
                         // values show no message.
                         if (result == -1)
                         {
-                            MsgBox.Warn("V7.58");
+                            MsgBox.Warn(Vars.Lang.GetString("V7.58"));
                         }
                         else if (result == 0)
                         {
                             // no changes, therefore already updated
-                            MsgBox.Info("V7.59");
+                            MsgBox.Info(Vars.Lang.GetString("V7.59"));
                         }
                         else if (result > 0)
                         {
-                            MsgBox.Info(string.Format("V7.60", result));
+                            MsgBox.Info(Vars.Lang.GetString("V7.60", result));
                         }
                     }
                     catch (Exception ex)
@@ -481,14 +481,14 @@ namespace TalroVel
                 {
                     // Let the user know you need to run as an admin
                     Vars.Log.Append("FixHTTPSProtocolVersion: Application DOES NOT have access rights...");
-                    MsgBox.Error("V7.61");
+                    MsgBox.Error(Vars.Lang.GetString("V7.61"));
                 }
             }
             catch (Exception ex)
             {
                 // This outer catch covers failures from the elevation check itself.
                 Vars.Log.AppendError("FixHTTPSProtocolVersion Exception:", ex.Message);
-                MsgBox.Error("V7.62", ex.Message);
+                MsgBox.Error(Vars.Lang.GetString("V7.62"), ex.Message);
             }
             Vars.Log.Append("FixHTTPSProtocolVersion: Done.");
         }

@@ -5,7 +5,8 @@ using Microsoft.Win32;
 namespace TalroVel.Sync.Utils
 {
     /// <summary>
-    /// What Windows reports about elevation and UAC. On other platforms every answer is false.
+    /// What Windows reports about elevation and UAC. On other platforms there is no UAC, and the
+    /// process counts as elevated when Mono reports the user in the administrators' role (root).
     /// </summary>
     internal static class UacHelper
     {
@@ -58,10 +59,6 @@ namespace TalroVel.Sync.Utils
         {
             get
             {
-                if (!IsWindows)
-                {
-                    return false;
-                }
                 try
                 {
                     using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
