@@ -10,7 +10,7 @@ namespace TalroVel
 		{
 			lstLog.Columns[0].Width = lstLog.Width - 20;
 			
-			mnuLangCustom.Enabled = Sync.Vars.Lang.LanguageExists(Sync.Utils.Settings.GetLanguageFilepath());
+			mnuLangCustom.Enabled = Sync.Vars.Lang.LanguageExists(h.dh.akn());
 			mnuLang_SetSelected();
 			
 			mnuAutoload.Checked = Sync.Vars.IsAutoload;

@@ -17,7 +17,8 @@ namespace TalroVel.Sync.Locale
         private string _LangFile;
         private readonly SortedDictionary<string, string> dictCurrent = new SortedDictionary<string, string>();
         private readonly SortedDictionary<string, string> dictDefault = new SortedDictionary<string, string>();
-        private readonly Dictionary<string, string> listLangDef = new Dictionary<string, string>();
+        // Codes match in any casing: SwitchLanguage lower-cases the code it is given.
+        private readonly Dictionary<string, string> listLangDef = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public string Language { get; private set; } = _DefaultLanguage;
 
@@ -122,7 +123,7 @@ namespace TalroVel.Sync.Locale
             }
 
             // Decompress and replace passed string (Overrides locale if locale is defined already)
-            if (sLanguage != GetString("phrLangCustom"))
+            if (!sLanguage.Equals(GetString("phrLangCustom"), StringComparison.OrdinalIgnoreCase))
             {
                 // A bundled language whose text is missing holds only its key, which is no
                 // compressed text: the language stays empty and every key resolves to itself.

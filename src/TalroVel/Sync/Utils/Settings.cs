@@ -13,7 +13,6 @@ namespace TalroVel.Sync.Utils
     internal static class Settings
     {
         private const string SettingsFileName = "Settings.ini";
-        private const string LanguageFileName = "Language.txt";
         private const string DefaultSection = "Settings";
 
         private static string _Folder = Vars.EMPTY;
@@ -71,16 +70,6 @@ namespace TalroVel.Sync.Utils
         internal static void Save()
         {
             Ini.Save();
-        }
-
-        /// <summary>
-        /// Path of the custom language file, beside the settings file
-        /// </summary>
-        internal static string GetLanguageFilepath()
-        {
-            if (_Ini == null)
-                Init();
-            return Path.Combine(_Folder, LanguageFileName);
         }
 
         internal static void Set(string key, object value, bool save)
