@@ -6,6 +6,8 @@ cd "$(dirname "$0")/.."
 export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1 MONO_IOMAP=all
 # The program keeps its settings under XDG_DATA_HOME: a fresh folder for each run.
 export XDG_DATA_HOME=$(mktemp -d)
+# Mono keeps the machine part of the registry (which the HTTPS/TLS repair writes) in files: there too.
+export MONO_REGISTRY_PATH=$XDG_DATA_HOME/registry
 dotnet build tests/TalroVel.Tests/TalroVel.Tests.csproj -nologo -v q -c Debug
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
