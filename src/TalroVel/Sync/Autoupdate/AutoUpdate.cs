@@ -152,7 +152,7 @@ namespace TalroVel.Sync.Autoupdate
             {
                 string target = Path.Combine(targetFolder, GetLocalName(name));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
-                string result = HttpAccess.DownloadFile(new Uri(GetRemoteUrl(remotePath, name)), target);
+                string result = HttpAccess.DownloadFile(new UriBuilder(GetRemoteUrl(remotePath, name)).Uri, target);
                 if (result != Vars.OK)
                 {
                     Vars.Log.AppendError("[AU] download " + name, result);
