@@ -4,6 +4,8 @@
 # computed from a data folder (layout and league ini notes: stubs/sample/README.md).
 # Reached as an HTTP proxy (http_proxy=http://127.0.0.1:PORT): requests come as absolute URIs for
 # any host name and are routed by the path pieces found in host+path and by the query keys.
+# It also stands in for the program's update server (AutoUpdate): files of <data>/update/stable and
+# <data>/update/beta answer requests to the hosts Vars.AutoUpdateRemotePath(Beta) (see update_file).
 # Usage: python3 syncservice.py [--port 8642] [--data ../sample/service]   (--port 0: any free port)
 import argparse, datetime, gzip, hashlib, json, os, random, string, threading, zlib
 from base64 import b64decode, b64encode
@@ -230,6 +232,20 @@ def record(lg, kind, q):
             tot[1] += int(q.get('tsz') or 0)
 
 
+# Update server: Vars.AutoUpdateRemotePath(Beta) are language keys that resolve to their own names,
+# so they arrive as the host name; the path names a file of the update folder (version.txt first).
+UPDATE_HOSTS = {'phrautoupdateremotepath': 'stable', 'phrautoupdateremotepathbeta': 'beta'}
+
+
+def update_file(data, host, path):
+    kind = UPDATE_HOSTS.get(host.split(':')[0].lower())
+    if kind is None:
+        return None
+    parts = [p for p in unquote(path).split('/') if p]
+    full = os.path.join(data, 'update', kind, *parts)
+    return full if parts and '..' not in parts and os.path.isfile(full) else ''
+
+
 class Handler(BaseHTTPRequestHandler):
     server_version = 'SyncServiceStandIn/1.0'
 
@@ -265,6 +281,12 @@ class Handler(BaseHTTPRequestHandler):
         if path == '/_stats':  # for tests: what the program reported
             with STATS_LOCK:
                 return self.answer(200, json.dumps(STATS, indent=1).encode(), 'application/json')
+        upd = update_file(data, target.split('/')[0], path)
+        if upd is not None:
+            if not upd:
+                return self.text(NO_CONTENT + ' no update file', 404)
+            with open(upd, 'rb') as f:
+                return self.answer(200, f.read(), 'application/octet-stream')
         has = lambda piece: piece.lower() in target
         if not any(map(has, (P_CFG, P_INDEX, P_FILE, P_ZFILE, P_CHECKFILE, P_EMPTY, P_SKIN, P_NEWS, P_CULTURE))):
             return self.text(SYSTEM + ' unknown request', 404)
