@@ -355,7 +355,7 @@ internal class GameInfo
         sPath = IOHelper.CorrectPath(sPath);
 
         // Remove drive letter and colon
-        if (sPath.Substring(1, 1).Equals(h.dh.ary()))
+        if (sPath.Length > 1 && sPath.Substring(1, 1).Equals(h.dh.ary()))
             sPath = sPath.Substring(3);
 
         // Remove leading separator characters if I should accidentally specify them in index AND from Options
