@@ -360,9 +360,9 @@ namespace TalroVel
                     itemSerie.Checked = sK.Value.Name.Equals(Vars.AutoSyncSeries, StringComparison.OrdinalIgnoreCase) ||
                         Vars.AutoSyncSeries == "all";
                 } else {
-                    // Otherwise the checked state comes from the "_C" key of the series'
-                    // "SERIE-<ID>" section.
-                    itemSerie.Checked = ci.Ini.ReadBool("SERIE-" + sK.Value.ID.ToString(), "_C");
+                    // Otherwise the checked state comes from the download flag of the series'
+                    // "Series<ID>" section, as lstSeries_ItemCheck writes it.
+                    itemSerie.Checked = ci.Ini.ReadBool("Series" + sK.Value.ID.ToString(), Properties.Resources.sDownload);
                 }
 
                 UpdateSeriesTooltip(ci, sK.Value, ref itemSerie);
