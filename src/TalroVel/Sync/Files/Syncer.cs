@@ -886,7 +886,7 @@ namespace TalroVel.Sync.Files
             {
                 // A stored password is tried first. It is decrypted with a key built from the MAC
                 // address, so it only works on the machine where it was saved.
-                if (Vars.AutoSyncPassword.Length == 0)
+                if (Vars.AutoSyncPassword.Length == 0 || Vars.AutoSyncPassword == h.dh.zj())
                 {
                     Vars.Log.Append(h.dh.cpx());
                     try
@@ -905,7 +905,7 @@ namespace TalroVel.Sync.Files
                 do
                 {
                     string text = Vars.AutoSyncPassword;
-                    if (Vars.AutoSyncPassword.Length == 0)
+                    if (Vars.AutoSyncPassword.Length == 0 || Vars.AutoSyncPassword == h.dh.zj())
                     {
                         Helper.WriteLog(Vars.Lang.GetString(h.dh.cpz(), new object[]
                         {
@@ -930,7 +930,7 @@ namespace TalroVel.Sync.Files
                         // A wrong stored password is dropped without an error box, and the user is
                         // asked on the next pass. Only a typed password that is wrong shows an
                         // error.
-                        if (Vars.AutoSyncPassword.Length > 0)
+                        if (Vars.AutoSyncPassword.Length > 0 && Vars.AutoSyncPassword != h.dh.zj())
                         {
                             Vars.Log.Append(h.dh.cqd());
                         }
@@ -947,7 +947,7 @@ namespace TalroVel.Sync.Files
                         flag = true;
                         // Only a password the user typed is saved. A stored one that matched is
                         // already on disk.
-                        if (Vars.AutoSyncPassword.Length == 0)
+                        if (Vars.AutoSyncPassword.Length == 0 || Vars.AutoSyncPassword == h.dh.zj())
                         {
                             Vars.Log.Append(h.dh.cqg());
                             cInfo.Ini.Write(h.dh.apd() + sInfo.ID.ToString(), h.dh.avh(), Encryption.EncryptString(text.Trim(), HttpAccess.BuildMacAddressString()));
