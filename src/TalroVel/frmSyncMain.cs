@@ -352,6 +352,7 @@ public partial class frmSyncMain : Form
                 {
                     Vars.Log.Append(CommandsHelper.SubEnd);
                     Application.Exit();
+                    return;
                 }
             }
 
