@@ -321,14 +321,14 @@ namespace TalroVel
         {
             // The new check state is written and saved to the customer INI at once.
             mnuContextExternalGame.Checked = !mnuContextExternalGame.Checked;
-            Vars.CurrentCustomer.Ini.Write("Game", "ExternalBrowser", mnuContextExternalGame.Checked);
+            Vars.CurrentCustomer.Ini.Write("EXTERNALS", "game_enabled", mnuContextExternalGame.Checked);
             Vars.CurrentCustomer.Ini.Save();
         }
 
         private void mnuContextExternalSync_Click(object sender, EventArgs e)
         {
             mnuContextExternalSync.Checked = !mnuContextExternalSync.Checked;
-            Vars.CurrentCustomer.Ini.Write("Game", "ExternalBrowserSync", mnuContextExternalSync.Checked);
+            Vars.CurrentCustomer.Ini.Write("EXTERNALS", "sync_enabled", mnuContextExternalSync.Checked);
             Vars.CurrentCustomer.Ini.Save();
         }
 

@@ -150,7 +150,7 @@ namespace TalroVel.Sync
                 cboAutorun.Items.Add(Vars.Lang.GetString(key));
             }
 
-            foreach (string key in new string[] { "ExternalDlgWindowStyleNormal", "ExternalDlgWindowStyleMaximized", "ExternalDlgWindowStyleMinimized", "ExternalDlgWindowStyleHidden" })
+            foreach (string key in new string[] { "ExternalDlgWindowStyleNormal", "ExternalDlgWindowStyleHidden", "ExternalDlgWindowStyleMinimized", "ExternalDlgWindowStyleMaximized" })
             {
                 cboWindowStyle.Items.Add(Vars.Lang.GetString(key));
             }
