@@ -36,6 +36,8 @@ namespace TalroVel.Tests
             string first = _service.StandardOutput.ReadLine();
             string port = first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+            // The framework reads http_proxy once per process: a later fixture (another test class) sets its own service.
+            System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + port);
             Environment.CurrentDirectory = GameFolder;
         }
 
