@@ -35,29 +35,21 @@ namespace TalroVel.Tests
             {
                 WorkingDirectory = ProgramRun.Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             });
+            _service.BeginErrorReadLine();
             string first = _service.StandardOutput.ReadLine();
             _url = "http://127.0.0.1:" + first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
         }
 
-        /// <summary>Points the program's requests at this service; the process keeps the proxy it
-        /// made first, so the default proxy is one that reads http_proxy on each request.</summary>
+        /// <summary>Points the program's requests at this service (after ProgramRun set its own).</summary>
         public void Use()
         {
-            Environment.SetEnvironmentVariable("http_proxy", _url);
-            WebRequest.DefaultWebProxy = new EnvironmentProxy();
+            WebRequest.DefaultWebProxy = new WebProxy(_url);
         }
 
         public void Dispose()
         {
             try { _service.Kill(); } catch (InvalidOperationException) { }
             Directory.Delete(Data, true);
-        }
-
-        private sealed class EnvironmentProxy : IWebProxy
-        {
-            public ICredentials Credentials { get; set; }
-            public Uri GetProxy(Uri destination) { return new Uri(Environment.GetEnvironmentVariable("http_proxy")); }
-            public bool IsBypassed(Uri host) { return false; }
         }
     }
 
