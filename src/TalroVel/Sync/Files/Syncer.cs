@@ -405,7 +405,7 @@ namespace TalroVel.Sync.Files
             foreach (CustomerInfo customerInfo in Vars.listCustomers.Values)
             {
                 bool flag = Vars.CReg.ContainsKey(customerInfo.CustomerId);
-                if (customerInfo.Error.Length <= 0 && customerInfo.Enabled)
+                if ((customerInfo.Error.Length <= 0 || customerInfo.Error == h.dh.zj()) && customerInfo.Enabled)
                 {
                     DateTime lastIndexed = customerInfo.LastIndexed;
                     // Forcing the cache only makes sense when a cache file exists. Without one,
@@ -423,7 +423,7 @@ namespace TalroVel.Sync.Files
                         Vars.Log.Append(h.dh.cos() + customerInfo.Customer);
                         // Error messages are suppressed for every customer except the current one.
                         text = this.GetSyncIndex(customerInfo, !customerInfo.Equals(Vars.CurrentCustomer));
-                        if (Vars.listCustomers[customerInfo.IniName].Error.Length > 0)
+                        if (Vars.listCustomers[customerInfo.IniName].Error.Length > 0 && Vars.listCustomers[customerInfo.IniName].Error != h.dh.zj())
                         {
                             continue;
                         }
