@@ -51,8 +51,7 @@ namespace TalroVel
         // messages of the HTTPS/TLS repair
         public const string FixHttpsWarning = "FixHttpsWarning";
         public const string FixHttpsNothing = "FixHttpsNothing";
-        // holds the number of values set (Program.FixHttps: "3 gives the OK message with 3")
-        public const string FixHttpsOK = "FixHttpsOK {0}";
+        public const string FixHttpsOK = "FixHttpsOK";
         public const string FixHttpsError = "FixHttpsError";
         public const string FixHttpsNeedsAdmin = "FixHttpsNeedsAdmin";
     }
