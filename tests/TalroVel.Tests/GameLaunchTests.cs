@@ -189,12 +189,12 @@ namespace TalroVel.Tests
             Assert.True(item.Checked);
         }
 
-        private static T Field<T>(object owner, string name, Type type = null)
+        internal static T Field<T>(object owner, string name, Type type = null)
         {
             return (T)(type ?? owner.GetType()).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        private static string MessageText(Form dialog)
+        internal static string MessageText(Form dialog)
         {
             return Field<string>(dialog, "msgbox_text");
         }
@@ -203,24 +203,28 @@ namespace TalroVel.Tests
         /// Answers each modal dialog the program shows until disposed, from a helper thread, as a
         /// user would.
         /// </summary>
-        private static IDisposable Answering(Action<Form> answer)
+        internal static IDisposable Answering(Action<Form> answer)
         {
             var answering = new Answerer();
-            var answered = new HashSet<Form>();
             new Thread(() =>
             {
-                while (!answering.Stopped)
+                while (true)
                 {
                     Thread.Sleep(100);
+                    if (answering.Stopped)
+                        return;
                     Form[] open;
                     try { open = Application.OpenForms.Cast<Form>().ToArray(); }
                     catch (InvalidOperationException) { continue; }
-                    foreach (Form dialog in open.Where(f => f.Modal && f.Visible && f.DialogResult == DialogResult.None && answered.Add(f)))
+                    foreach (Form dialog in open.Where(f => f.Modal && f.Visible && Answered.Add(f)))
                         dialog.Invoke((MethodInvoker)(() => answer(dialog)));
                 }
             }) { IsBackground = true }.Start();
             return answering;
         }
+
+        // Each dialog is answered once: a closed one can linger among the open forms.
+        private static readonly HashSet<Form> Answered = new HashSet<Form>();
 
         private sealed class Answerer : IDisposable
         {
@@ -232,13 +236,12 @@ namespace TalroVel.Tests
         /// Like ProgramRun.Run, for a check after which the program closes its main window itself
         /// (the game was started): waits for Program.Main to return.
         /// </summary>
-        private static void RunToExit(Action<frmSyncMain> check)
+        private void RunToExit(Action<frmSyncMain> check)
         {
             typeof(Vars).TypeInitializer.Invoke(null, null);
-            var args = new[] { "/noUpd", "/ini:" + Path.Combine(Environment.CurrentDirectory, "league-one.ini") };
             var main = new Thread(() =>
             {
-                try { typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args }); }
+                try { typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { _args }); }
                 catch (Exception) { }
             });
             main.SetApartmentState(ApartmentState.STA);
@@ -268,6 +271,45 @@ namespace TalroVel.Tests
                     form.Invoke((MethodInvoker)(() => form.Close()));
                 main.Join(TimeSpan.FromSeconds(30));
             }
+        }
+    }
+
+    /// <summary>Main window jobs on the series list of the sample game (stubs/sample/game).</summary>
+    public class SeriesListTests : IClassFixture<ProgramRun>
+    {
+        private readonly ProgramRun _run;
+
+        public SeriesListTests(ProgramRun run) { _run = run; }
+
+        [Fact]
+        public void FilterWithWildcardsAndEmptyFilter()
+        {
+            _run.Run(new[] { "/noUpd", "/ini:" + _run.IniFile }, form =>
+            {
+                var filters = new[] { ("gt*", new[] { "GT Cup" }), ("?ndur*e", new[] { "Endurance" }), ("", new[] { "GT Cup", "Endurance" }) };
+                foreach (var (filter, shown) in filters)
+                {
+                    using (GameLaunchTests.Answering(dialog => { dialog.Controls.OfType<TextBox>().Single().Text = filter; dialog.DialogResult = DialogResult.OK; }))
+                        GameLaunchTests.Field<ToolStripMenuItem>(form, "mnuSeriesFilter").PerformClick();
+                    Assert.Equal(shown, form.lstSeries.Items.Cast<ListViewItem>().Select(i => i.Text));
+                }
+            });
+        }
+
+        [Fact]
+        public void ProtectedFilesListsTheUserListAndTheSeriesConfigFiles()
+        {
+            // The user's list of files and folders the sync leaves alone (Vars.ConfigFile, a language key).
+            File.WriteAllText(Path.Combine(_run.GameFolder, "phrConfigFile"), "[files]\nUserData/my.ini\n[paths]\nUserData/Keep\n");
+            string shown = null;
+            _run.Run(new[] { "/noUpd", "/ini:" + _run.IniFile }, form =>
+            {
+                using (GameLaunchTests.Answering(dialog => { shown = GameLaunchTests.MessageText(dialog); dialog.DialogResult = DialogResult.OK; }))
+                    GameLaunchTests.Field<ToolStripMenuItem>(form, "mnuProtectedFilesInfo").PerformClick();
+            });
+            Assert.Contains("userdata/my.ini", shown);
+            Assert.Contains("userdata/keep/" + h.dh.aqx(), shown);
+            Assert.Contains("UserData/Setups/gtcup_local.svm", shown);
         }
     }
 }
