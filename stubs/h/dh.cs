@@ -422,8 +422,6 @@ namespace h
         internal static string ccm() { return "ccm"; }
         internal static string ccn() { return "ccn"; }
         internal static string cco() { return "cco"; }
-        internal static string ccp() { return "ccp"; }
-        internal static string ccq() { return "ccq"; }
         internal static string ccr() { return "ccr"; }
         internal static string ccs() { return "ccs"; }
         internal static string cct() { return "cct"; }
