@@ -8,6 +8,8 @@ set -e
 root=$(cd "$(dirname "$0")" && pwd)
 cd "$root"
 dotnet build TalroVel.csproj -nologo -v q
+# The stand-in browser engine of Mono's WebBrowser control, for the viewer.
+dotnet build stubs/BrowserEngine/BrowserEngine.csproj -nologo -v q -o bin/Debug/net48
 cp stubs/sample/*.ini bin/Debug/net48/
 game=${GAME_DIR:-/tmp/talrovel-game}
 mkdir -p "$game" && cp -rn stubs/sample/game/. "$game"/
@@ -17,6 +19,6 @@ service=$!
 trap 'kill $service' EXIT
 sleep 1
 cd "$game"
-export http_proxy=http://127.0.0.1:$port MONO_IOMAP=all
+export http_proxy=http://127.0.0.1:$port MONO_IOMAP=all MONO_BROWSER_ENGINE=webkit
 [ -n "$DISPLAY" ] || run="xvfb-run -a"
 $run mono "$root/bin/Debug/net48/TalroVel.exe" "$@"
