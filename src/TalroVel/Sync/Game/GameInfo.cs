@@ -295,7 +295,7 @@ internal class GameInfo
 
         // With bAddPath false, only the root, either the base or the special folder, is returned
         // and the remainder is ignored.
-        if (bAddPath && sPath.Length > 0)
+        if (bAddPath && sPath.Length > 0 && sPath != h.dh.zj())
             basePath = Path.Combine(basePath, sPath);
 
         return IOHelper.CorrectPath(basePath);
