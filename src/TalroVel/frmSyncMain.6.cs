@@ -129,7 +129,7 @@ public partial class frmSyncMain : Form
         mnuCompression.Checked = !mnuCompression.Checked;
         UseCompression = mnuCompression.Checked;
         Log.Append(dh.atf() + (UseCompression ? dh.aqm() : dh.aql()));
-        Settings.Set(dh.aqe(), UseCompression, true);
+        Settings.Set(Const_Settings_UseCompression, UseCompression, true);
         InfoBox();
     }
 

@@ -5,7 +5,7 @@
 # Reached as an HTTP proxy (http_proxy=http://127.0.0.1:PORT): requests come as absolute URIs for
 # any host name and are routed by the path pieces found in host+path and by the query keys.
 # Usage: python3 syncservice.py [--port 8642] [--data ../sample/service]   (--port 0: any free port)
-import argparse, datetime, gzip, hashlib, json, os, random, string, threading, zlib
+import argparse, datetime, gzip, hashlib, json, os, random, string, threading, time, zlib
 from base64 import b64decode, b64encode
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import unquote, urlsplit
@@ -278,6 +278,7 @@ class Handler(BaseHTTPRequestHandler):
             if 'ts' in q:  # transfer statistics (HttpUrlBuilder.GetTransferSizeUri)
                 record(lg, 'transfers', q)
                 return self.text(OK)
+            record(lg, 'indexes', q)
             return self.text(file_index(lg, q))
         if has(P_ZFILE) or has(P_FILE):
             full, rel = series_file(lg, q)
@@ -326,6 +327,13 @@ class Handler(BaseHTTPRequestHandler):
             self.answer(200, f.read(), 'text/html; charset=utf-8')
 
 
+def end_with_parent(parent):
+    # a test that is killed leaves no stand-in behind
+    while os.getppid() == parent:
+        time.sleep(1)
+    os._exit(0)
+
+
 def main():
     ap = argparse.ArgumentParser(description='Stand-in for the league sync web service (HTTP proxy form).')
     ap.add_argument('--port', type=int, default=8642)
@@ -333,6 +341,7 @@ def main():
     args = ap.parse_args()
     srv = ThreadingHTTPServer(('127.0.0.1', args.port), Handler)
     srv.data = os.path.abspath(args.data)
+    threading.Thread(target=end_with_parent, args=(os.getppid(),), daemon=True).start()
     # the first line names the port, so a test can start it with --port 0 and read the port back
     print('sync service stand-in on 127.0.0.1:%d, data %s' % (srv.server_port, srv.data), flush=True)
     srv.serve_forever()

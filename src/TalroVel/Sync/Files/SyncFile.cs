@@ -18,7 +18,7 @@ namespace TalroVel.Sync.Files
         {
             string[] Parts = sLine.Replace(Vars.CR, Vars.EmptyStr).Split(Vars.PIPE);
             string name = Parts[0];
-            long tmpSize = Helper.ParseLong(Parts[1], 0);
+            long tmpSize = (Parts.Length > 1) ? Helper.ParseLong(Parts[1], 0) : 0;
             DateTime tmpDate = (Parts.Length > 2) ? new DateTime(Helper.ParseLong(Parts[2], 0) * Vars.FileTimeResolutionServer, System.DateTimeKind.Local) : DateTime.MinValue;
             string tmpHash = (Parts.Length > 3) ? Parts[3] : Vars.EmptyStr;
 

@@ -405,7 +405,7 @@ namespace TalroVel.Sync.Files
             foreach (CustomerInfo customerInfo in Vars.listCustomers.Values)
             {
                 bool flag = Vars.CReg.ContainsKey(customerInfo.CustomerId);
-                if (customerInfo.Error.Length <= 0 && customerInfo.Enabled)
+                if ((customerInfo.Error.Length <= 0 || customerInfo.Error == h.dh.zj()) && customerInfo.Enabled)
                 {
                     DateTime lastIndexed = customerInfo.LastIndexed;
                     // Forcing the cache only makes sense when a cache file exists. Without one,
@@ -423,7 +423,7 @@ namespace TalroVel.Sync.Files
                         Vars.Log.Append(h.dh.cos() + customerInfo.Customer);
                         // Error messages are suppressed for every customer except the current one.
                         text = this.GetSyncIndex(customerInfo, !customerInfo.Equals(Vars.CurrentCustomer));
-                        if (Vars.listCustomers[customerInfo.IniName].Error.Length > 0)
+                        if (Vars.listCustomers[customerInfo.IniName].Error.Length > 0 && Vars.listCustomers[customerInfo.IniName].Error != h.dh.zj())
                         {
                             continue;
                         }
@@ -1761,7 +1761,7 @@ namespace TalroVel.Sync.Files
             // Any non-empty answer is stored as the customer error together with its display name,
             // and the run is flagged as stopped by an error.
             string syncCheck = this.GetSyncCheck(ciCurrent);
-            if (syncCheck != h.dh.zj())
+            if (syncCheck.Length > 0 && syncCheck != h.dh.zj())
             {
                 Vars.listCustomers[ciCurrent.IniName].Error = ((ciCurrent.LeagueName.Length > 0) ? ciCurrent.LeagueName : ciCurrent.IniName) + h.dh.abj() + syncCheck;
                 Helper.WriteLog(syncCheck, false, true);
@@ -2007,7 +2007,7 @@ namespace TalroVel.Sync.Files
                 }
                 string @string = HttpAccess.GetUriResponse(syncCheckUri, null, false);
                 HttpAccess.HttpAccessResponse httpAccessResponse = HttpAccess.TryNextServer(@string);
-                if (httpAccessResponse != HttpAccess.HttpAccessResponse.OK)
+                if (httpAccessResponse != HttpAccess.HttpAccessResponse.ABORT)
                 {
                     if (httpAccessResponse == HttpAccess.HttpAccessResponse.NEXT)
                     {

@@ -88,7 +88,7 @@ namespace TalroVel.Sync.Net
       {
         if (noResult == true)
         {
-          myHttpWebRequest.BeginGetResponse(null, null);
+          myHttpWebRequest.BeginGetResponse(ar => { try { myHttpWebRequest.EndGetResponse(ar).Close(); } catch (WebException) { } }, null);
         }
         else
         {

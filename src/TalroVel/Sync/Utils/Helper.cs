@@ -382,11 +382,11 @@ namespace TalroVel.Sync.Utils
                 {
                     if (bHighlite)
                     {
-                        Vars.frmSync.UpdateFrmSyncMain("txtDebug", "BackColor", sText);
+                        Vars.frmSync.UpdateFrmSyncMain("lstLog", "add+e", sText);
                     }
                     else
                     {
-                        Vars.frmSync.UpdateFrmSyncMain("txtDebug", "Text", sText);
+                        Vars.frmSync.UpdateFrmSyncMain("lstLog", "add", sText);
                     }
 
                     if (bSetStatus)
