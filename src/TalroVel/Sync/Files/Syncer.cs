@@ -1761,7 +1761,7 @@ namespace TalroVel.Sync.Files
             // Any non-empty answer is stored as the customer error together with its display name,
             // and the run is flagged as stopped by an error.
             string syncCheck = this.GetSyncCheck(ciCurrent);
-            if (syncCheck != h.dh.zj())
+            if (syncCheck.Length > 0 && syncCheck != h.dh.zj())
             {
                 Vars.listCustomers[ciCurrent.IniName].Error = ((ciCurrent.LeagueName.Length > 0) ? ciCurrent.LeagueName : ciCurrent.IniName) + h.dh.abj() + syncCheck;
                 Helper.WriteLog(syncCheck, false, true);
@@ -2007,7 +2007,7 @@ namespace TalroVel.Sync.Files
                 }
                 string @string = HttpAccess.GetUriResponse(syncCheckUri, null, false);
                 HttpAccess.HttpAccessResponse httpAccessResponse = HttpAccess.TryNextServer(@string);
-                if (httpAccessResponse != HttpAccess.HttpAccessResponse.OK)
+                if (httpAccessResponse != HttpAccess.HttpAccessResponse.ABORT)
                 {
                     if (httpAccessResponse == HttpAccess.HttpAccessResponse.NEXT)
                     {
