@@ -2,8 +2,9 @@
 # Starts the program against the stand-in sync web service (stubs/server) with the sample data
 # (stubs/sample): builds, copies the sample league inis into the program's folder and the sample
 # game folder to $GAME_DIR (default /tmp/talrovel-game), starts the stand-in on 127.0.0.1:$PORT
-# and runs the program from the game folder with http_proxy pointing at the stand-in, under
-# xvfb-run where there is no display. Arguments are passed on to the program.
+# (as root also the FTP stand-in stubs/server/ftpservice.py on port 21) and runs the program from
+# the game folder with http_proxy pointing at the stand-in, under xvfb-run where there is no
+# display. Arguments are passed on to the program.
 set -e
 root=$(cd "$(dirname "$0")" && pwd)
 cd "$root"
@@ -16,7 +17,9 @@ mkdir -p "$game" && cp -rn stubs/sample/game/. "$game"/
 port=${PORT:-8642}
 python3 stubs/server/syncservice.py --port "$port" --data stubs/sample/service &
 service=$!
-trap 'kill $service' EXIT
+# The league's FTP stand-in: the program always connects to port 21, so it runs only as root.
+[ "$(id -u)" != 0 ] || { /usr/bin/python3 stubs/server/ftpservice.py --data stubs/sample/service & ftp=$!; }
+trap 'kill $service $ftp' EXIT
 sleep 1
 cd "$game"
 export http_proxy=http://127.0.0.1:$port MONO_IOMAP=all MONO_BROWSER_ENGINE=webkit

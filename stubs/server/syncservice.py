@@ -306,6 +306,7 @@ class Handler(BaseHTTPRequestHandler):
             full, rel = series_file(lg, q)
             if full is None:
                 return self.text(NO_CONTENT + ' file not found', 404)
+            record(lg, 'downloads', {'compressed': '1' if has(P_ZFILE) else '0'})
             with open(full, 'rb') as f:
                 body = f.read()
             if not has(P_ZFILE):

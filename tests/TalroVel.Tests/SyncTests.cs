@@ -58,9 +58,8 @@ namespace TalroVel.Tests
         {
             var p = Process.Start(new ProcessStartInfo(exe, args)
             {
-                WorkingDirectory = ProgramRun.Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+                WorkingDirectory = ProgramRun.Root, UseShellExecute = false, RedirectStandardOutput = true
             });
-            new Thread(() => { for (string l; (l = p.StandardError.ReadLine()) != null; ) File.AppendAllText("/tmp/sync-err.log", DateTime.Now.ToString("HH:mm:ss.fff ") + l + "\n"); }) { IsBackground = true }.Start();
             return p;
         }
 
@@ -98,9 +97,8 @@ namespace TalroVel.Tests
             _run = run;
             _servers = servers;
             _servers.Use();
-            _args = new[] { "/noUpd", "/debug", "/ini:" + _run.IniFile };
+            _args = new[] { "/noUpd", "/ini:" + _run.IniFile };
             foreach (string dir in Directory.GetDirectories(run.GameFolder)) Directory.Delete(dir, true);
-            _transfers = GtCupTransfers().Count;
         }
 
         private static void Click(frmSyncMain form, string item)
@@ -151,9 +149,7 @@ namespace TalroVel.Tests
         {
             form.mnuPreview.Checked = false;
             foreach (ListViewItem item in form.lstSeries.Items) item.Checked = item.Text == series;
-            var w = Stopwatch.StartNew();
-            try { return WithDialogs(() => form.btnOK.PerformClick(), answer); }
-            finally { File.AppendAllText("/tmp/sync-times.txt", "sync " + w.Elapsed + "\n"); }
+            return WithDialogs(() => form.btnOK.PerformClick(), answer);
         }
 
         private static string[] Log(frmSyncMain form)
@@ -318,18 +314,19 @@ namespace TalroVel.Tests
             {
                 _run.Run(_args, form =>
                 {
-                    // Compressed downloads move fewer bytes than the files hold.
+                    // The files are fetched from the compressed route, then from the plain one.
+                    string zipped = "\"compressed\": \"1\"", plain = "\"compressed\": \"0\"";
+                    int before = Count(zipped);
                     Sync(form, "GT Cup");
                     AssertSynced("gt-cup");
-                    long[] bytes = NextTransfer();
-                    Assert.True(bytes[1] < bytes[0]);
+                    Assert.Equal(before + 3, Count(zipped));
 
                     Directory.Delete(Path.Combine(_run.GameFolder, "GameData"), true);
                     Click(form, "mnuCompression");
+                    before = Count(plain);
                     Sync(form, "GT Cup");
                     AssertSynced("gt-cup");
-                    bytes = NextTransfer();
-                    Assert.Equal(bytes[0], bytes[1]);
+                    Assert.Equal(before + 3, Count(plain));
 
                     // The main server is asked instead of the league's own host.
                     Directory.Delete(Path.Combine(_run.GameFolder, "GameData"), true);
@@ -395,25 +392,6 @@ namespace TalroVel.Tests
         {
             string start = Vars.Lang.GetString("FILE_COPYING_START");
             return Log(form).Where(l => l.Contains(start)).Select(l => l.Split(' ')[0]).Distinct().OrderBy(n => n).ToArray();
-        }
-
-        /// <summary>
-        /// Bytes of the next transfer report of GT Cup, as files and as moved over the wire: the
-        /// program sends it without waiting for the answer, so it may arrive after the sync.
-        /// </summary>
-        private long[] NextTransfer()
-        {
-            var all = GtCupTransfers();
-            for (int i = 0; i < 50 && all.Count == _transfers; i++, Thread.Sleep(100)) all = GtCupTransfers();
-            var next = all[_transfers++];
-            return new[] { long.Parse(next.Groups[1].Value), long.Parse(next.Groups[2].Value) };
-        }
-
-        private int _transfers;
-
-        private System.Text.RegularExpressions.MatchCollection GtCupTransfers()
-        {
-            return System.Text.RegularExpressions.Regex.Matches(_servers.Stats(), "\"sid\": \"2\",\\s*\"ts\": \"(\\d+)\",[^}]*\"tsz\": \"(\\d+)\"");
         }
 
         private string LastSyncCheckHost()
