@@ -80,15 +80,8 @@ namespace TalroVel.Tests
         /// </summary>
         private static bool RunToEnd(string[] args, Action<frmSyncMain> onMain = null, int timeoutSeconds = 60)
         {
-            typeof(Vars).TypeInitializer.Invoke(null, null);
             Exception failure = null;
-            var main = new Thread(() =>
-            {
-                try { typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args }); }
-                catch (Exception ex) { failure = ex; }
-            });
-            main.SetApartmentState(ApartmentState.STA);
-            main.Start();
+            Thread main = ProgramRun.StartMain(args, ex => failure = ex);
             bool shown = false;
             var watch = Stopwatch.StartNew();
             while (main.IsAlive && watch.Elapsed.TotalSeconds < timeoutSeconds)

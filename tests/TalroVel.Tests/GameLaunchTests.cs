@@ -238,14 +238,7 @@ namespace TalroVel.Tests
         /// </summary>
         private void RunToExit(Action<frmSyncMain> check)
         {
-            typeof(Vars).TypeInitializer.Invoke(null, null);
-            var main = new Thread(() =>
-            {
-                try { typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { _args }); }
-                catch (Exception) { }
-            });
-            main.SetApartmentState(ApartmentState.STA);
-            main.Start();
+            Thread main = ProgramRun.StartMain(_args, ex => { });
             frmSyncMain form = null;
             for (int i = 0; i < 300 && form == null && main.IsAlive; i++)
             {

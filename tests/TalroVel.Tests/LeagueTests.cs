@@ -22,7 +22,7 @@ namespace TalroVel.Tests
     {
         public readonly string Data = Path.Combine(Path.GetTempPath(), "talrovel-league-data-" + Guid.NewGuid().ToString("N"));
         private readonly Process _service;
-        private readonly string _url;
+        public readonly string Url;
 
         public LeagueService()
         {
@@ -37,13 +37,13 @@ namespace TalroVel.Tests
             });
             _service.BeginErrorReadLine();
             string first = _service.StandardOutput.ReadLine();
-            _url = "http://127.0.0.1:" + first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
+            Url = "http://127.0.0.1:" + first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
         }
 
         /// <summary>Points the program's requests at this service (after ProgramRun set its own).</summary>
         public void Use()
         {
-            WebRequest.DefaultWebProxy = new WebProxy(_url);
+            WebRequest.DefaultWebProxy = new WebProxy(Url);
         }
 
         public void Dispose()
@@ -130,12 +130,9 @@ namespace TalroVel.Tests
         {
             string two = Path.Combine(_run.GameFolder, "league-two.ini");
             File.Copy(Path.Combine(ProgramRun.Root, "stubs", "sample", "league-two.ini"), two, true);
-            typeof(Vars).TypeInitializer.Invoke(null, null);
-            var main = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)
-                .Invoke(null, new object[] { new[] { "/noUpd", "/sync", "/ser:Rookie Series", "/ini:" + two } }));
-            main.SetApartmentState(ApartmentState.STA);
+            Exception failure = null;
+            Thread main = ProgramRun.StartMain(new[] { "/noUpd", "/sync", "/ser:Rookie Series", "/ini:" + two }, ex => failure = ex);
             main.IsBackground = true;
-            main.Start();
 
             // The series password is asked in an input box: answer it.
             int asked = 0;
@@ -153,6 +150,7 @@ namespace TalroVel.Tests
                     asked++;
                 }
             Assert.False(main.IsAlive, "the program did not end after the sync");
+            Assert.Null(failure);
             Assert.Equal(1, asked);
             Assert.True(File.Exists(Path.Combine(_run.GameFolder, "GameData", "Vehicles", "Rookie", "kart.txt")));
             string stored = new IniFile(two).ReadString(h.dh.apd() + "5", h.dh.avh());

@@ -47,16 +47,8 @@ namespace TalroVel.Tests
         /// </summary>
         public void Run(string[] args, Action<frmSyncMain> check, int timeoutSeconds = 60)
         {
-            // Each run starts from the program's first state: the static initialisers of Vars run again.
-            typeof(TalroVel.Sync.Vars).TypeInitializer.Invoke(null, null);
             Exception failure = null;
-            var main = new Thread(() =>
-            {
-                try { typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args }); }
-                catch (Exception ex) { failure = ex; }
-            });
-            main.SetApartmentState(ApartmentState.STA);
-            main.Start();
+            Thread main = StartMain(args, ex => failure = ex);
 
             frmSyncMain form = null;
             var watch = Stopwatch.StartNew();
@@ -77,6 +69,24 @@ namespace TalroVel.Tests
                 form.Invoke((MethodInvoker)(() => { foreach (Form open in Application.OpenForms) if (open != form) open.Hide(); form.Close(); }));
                 main.Join(TimeSpan.FromSeconds(timeoutSeconds));
             }
+        }
+
+        /// <summary>
+        /// Starts Program.Main with the arguments on a UI (STA) thread of its own, from the
+        /// program's first state (the static initialisers of Vars run again); an exception that
+        /// ends Main goes to failed.
+        /// </summary>
+        internal static Thread StartMain(string[] args, Action<Exception> failed)
+        {
+            typeof(TalroVel.Sync.Vars).TypeInitializer.Invoke(null, null);
+            var main = new Thread(() =>
+            {
+                try { typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args }); }
+                catch (Exception ex) { failed(ex); }
+            });
+            main.SetApartmentState(ApartmentState.STA);
+            main.Start();
+            return main;
         }
 
         public void Dispose()

@@ -19,18 +19,18 @@ namespace TalroVel.Tests
     /// </summary>
     public sealed class SyncServers : IDisposable
     {
-        public readonly string Data = Path.Combine(Path.GetTempPath(), "talrovel-sync-data-" + Guid.NewGuid().ToString("N"));
+        private readonly LeagueService _web = new LeagueService();
         public readonly List<string> FtpReports = new List<string>();
-        private readonly Process _web, _ftp;
-        private readonly string _url;
+        private readonly Process _ftp;
+
+        public string Data => _web.Data;
 
         public SyncServers()
         {
-            CopyFolder(Path.Combine(ProgramRun.Root, "stubs", "sample", "service"), Data);
-            _web = Start("python3", "stubs/server/syncservice.py --port 0 --data " + Data);
-            string first = _web.StandardOutput.ReadLine();
-            _url = "http://127.0.0.1:" + first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
-            _ftp = Start(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3", "stubs/server/ftpservice.py --port 21 --data " + Data);
+            _ftp = Process.Start(new ProcessStartInfo(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3", "stubs/server/ftpservice.py --port 21 --data " + Data)
+            {
+                WorkingDirectory = ProgramRun.Root, UseShellExecute = false, RedirectStandardOutput = true
+            });
             _ftp.StandardOutput.ReadLine();
             new Thread(() =>
             {
@@ -43,38 +43,21 @@ namespace TalroVel.Tests
         /// its HTTP proxy; the process keeps its first proxy, so it is set here, not by http_proxy).</summary>
         public void Use()
         {
-            Environment.SetEnvironmentVariable("http_proxy", _url);
+            Environment.SetEnvironmentVariable("http_proxy", _web.Url);
             WebRequest.DefaultWebProxy = new EnvironmentProxy();
         }
 
         public string Stats()
         {
-            using (var client = new WebClient { Proxy = null }) return client.DownloadString(_url + "/_stats");
+            using (var client = new WebClient { Proxy = null }) return client.DownloadString(_web.Url + "/_stats");
         }
 
         public string SeriesFiles(string baseDir) { return Path.Combine(Data, "league-one", "series", baseDir, "files"); }
 
-        private static Process Start(string exe, string args)
-        {
-            var p = Process.Start(new ProcessStartInfo(exe, args)
-            {
-                WorkingDirectory = ProgramRun.Root, UseShellExecute = false, RedirectStandardOutput = true
-            });
-            return p;
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
-                Directory.CreateDirectory(dir.Replace(from, to));
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                File.Copy(file, file.Replace(from, to));
-        }
-
         public void Dispose()
         {
-            foreach (var p in new[] { _web, _ftp }) try { p.Kill(); } catch (InvalidOperationException) { }
-            Directory.Delete(Data, true);
+            try { _ftp.Kill(); } catch (InvalidOperationException) { }
+            _web.Dispose();
         }
 
         /// <summary>The proxy named by http_proxy at each request, so later runs reach their own service.</summary>
