@@ -84,7 +84,7 @@ namespace TalroVel.Tests
             foreach (string dir in Directory.GetDirectories(run.GameFolder)) Directory.Delete(dir, true);
         }
 
-        private static void Click(frmSyncMain form, string item)
+        internal static void Click(frmSyncMain form, string item)
         {
             ((ToolStripMenuItem)typeof(frmSyncMain).GetField(item, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
         }
@@ -128,14 +128,14 @@ namespace TalroVel.Tests
         }
 
         /// <summary>Checks the series as a user does and clicks the sync button.</summary>
-        private static List<string> Sync(frmSyncMain form, string series, Func<Form, bool> answer = null)
+        internal static List<string> Sync(frmSyncMain form, string series, Func<Form, bool> answer = null)
         {
             form.mnuPreview.Checked = false;
             foreach (ListViewItem item in form.lstSeries.Items) item.Checked = item.Text == series;
             return WithDialogs(() => form.btnOK.PerformClick(), answer);
         }
 
-        private static string[] Log(frmSyncMain form)
+        internal static string[] Log(frmSyncMain form)
         {
             return form.lstLog.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
         }
@@ -255,15 +255,38 @@ namespace TalroVel.Tests
             });
         }
 
+        /// <summary>Adds the series "Setups" of as many small files to the league.</summary>
+        private void AddSetups(int files)
+        {
+            string setups = Path.Combine(_servers.Data, "league-one", "series", "setups");
+            Directory.CreateDirectory(Path.Combine(setups, "files", "UserData", "Setups", "Pack"));
+            File.WriteAllText(Path.Combine(setups, "series.json"), "{\"ID\": 7, \"Name\": \"Setups\", \"Sim\": \"cid\", \"RemoveUnusedFiles\": true}");
+            for (int i = 0; i < files; i++)
+                File.WriteAllText(Path.Combine(setups, "files", "UserData", "Setups", "Pack", "setup" + i + ".svm"), "setup " + i);
+        }
+
+        [Fact]
+        public void SyncsOfManyFilesOneAfterAnotherAllFinish()
+        {
+            // Two download threads log and wait while the window's thread scrolls the log.
+            AddSetups(120);
+            _run.Run(_args, form =>
+            {
+                Click(form, "mnuDownload2");
+                for (int i = 0; i < 4; i++)
+                {
+                    Sync(form, "Setups");
+                    AssertSynced("setups");
+                    Directory.Delete(Path.Combine(_run.GameFolder, "UserData"), true);
+                }
+            });
+        }
+
         [Fact]
         public void NumberOfParallelDownloadsIsUsedAndKept()
         {
             // A series of many files, so that downloads overlap.
-            string setups = Path.Combine(_servers.Data, "league-one", "series", "setups");
-            Directory.CreateDirectory(Path.Combine(setups, "files", "UserData", "Setups", "Pack"));
-            File.WriteAllText(Path.Combine(setups, "series.json"), "{\"ID\": 7, \"Name\": \"Setups\", \"Sim\": \"cid\", \"RemoveUnusedFiles\": true}");
-            for (int i = 0; i < 24; i++)
-                File.WriteAllText(Path.Combine(setups, "files", "UserData", "Setups", "Pack", "setup" + i + ".svm"), "setup " + i);
+            AddSetups(24);
             try
             {
                 _run.Run(_args, form =>
@@ -383,6 +406,33 @@ namespace TalroVel.Tests
             stats = stats.Substring(stats.IndexOf("\"syncchecks\""));
             var all = System.Text.RegularExpressions.Regex.Matches(stats.Substring(0, stats.IndexOf(']')), "\"host\": \"([^\"]*)\"");
             return all[all.Count - 1].Groups[1].Value;
+        }
+    }
+
+    /// <summary>No FTP stand-in runs for this class: the league's FTP server cannot be reached.</summary>
+    public class SyncWithoutFtpServerTests : IClassFixture<ProgramRun>
+    {
+        private readonly ProgramRun _run;
+        public SyncWithoutFtpServerTests(ProgramRun run) { _run = run; }
+
+        [Fact]
+        public void UnreachableFtpServerEndsTheSyncWithErrors()
+        {
+            _run.Run(new[] { "/noUpd", "/ini:" + _run.IniFile }, form =>
+            {
+                try
+                {
+                    SyncTests.Click(form, "mnuConnectionFTP");
+                    SyncTests.Sync(form, "GT Cup");
+                    Assert.Empty(Directory.GetFiles(Path.Combine(_run.GameFolder, "GameData"), "*", SearchOption.AllDirectories));
+                    Assert.Contains(Vars.Lang.GetString(h.dh.akm()), SyncTests.Log(form));
+                    Assert.DoesNotContain(Vars.Lang.GetString(h.dh.coc()), SyncTests.Log(form));
+                }
+                finally
+                {
+                    SyncTests.Click(form, "mnuConnectionHTTP");
+                }
+            });
         }
     }
 }

@@ -708,7 +708,8 @@ namespace TalroVel.Sync.Net
 
         /// <summary>
         /// Waits in steps of up to 100 ms and pumps Windows messages between them, so the form
-        /// keeps responding. The wait can go past msec by up to one step.
+        /// keeps responding; only on the window's thread, as the download threads must not pump
+        /// its messages. The wait can go past msec by up to one step.
         /// </summary>
         protected void Sleep(int msec)
         {
@@ -717,7 +718,7 @@ namespace TalroVel.Sync.Net
             do
             {
                 Thread.Sleep(step);
-                Application.DoEvents();
+                if (Helper.IsCLI() || !Vars.frmSync.InvokeRequired) Application.DoEvents();
             }
             while (sw.ElapsedMilliseconds < msec);
         }

@@ -68,6 +68,7 @@ namespace TalroVel.Sync.Net
 					_step = N(226);
 					if (!ftp_connect(false))
 					{
+						FinishedWithErrors = true;
 						return;
 					}
 

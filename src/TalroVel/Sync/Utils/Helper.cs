@@ -404,8 +404,8 @@ namespace TalroVel.Sync.Utils
                 }
 
                 // DoEvents runs at most once every 0.2 s, so frequent logging keeps the window
-                // responsive without pumping messages on every line.
-                if ((DateTime.Now - LastDoEvents).TotalSeconds >= 0.2)
+                // responsive without pumping messages on every line; only on the window's thread.
+                if (!Vars.frmSync.InvokeRequired && (DateTime.Now - LastDoEvents).TotalSeconds >= 0.2)
                 {
                     LastDoEvents = DateTime.Now;
                     Application.DoEvents();
