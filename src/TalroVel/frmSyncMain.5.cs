@@ -12,6 +12,7 @@ using TalroVel.Sync.Game;
 using TalroVel.Sync.Net;
 using TalroVel.Sync.Utils;
 using Convert = System.Convert;
+using Settings = TalroVel.Sync.Utils.Settings;
 using ExternalInfo = TalroVel.Sync.External.ExternalInfo;
 
 namespace TalroVel

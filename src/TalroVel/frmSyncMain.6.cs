@@ -725,8 +725,8 @@ public partial class frmSyncMain : Form
                 }
             }
         }
-        // Join items: unchecking a real server falls back to the first entry and stores the name
-        // under one key, while checking stores it under another.
+        // Join items: unchecking a real server falls back to the first entry ("not join"), whose
+        // name is stored under the same key as a checked server's.
         if (gameContextTag.Type == dh.alf())
         {
             if (!gameContextTag.ToString().Equals(dh.aoa()))
@@ -741,7 +741,7 @@ public partial class frmSyncMain : Form
             {
                 toolStripMenuItem = (ToolStripMenuItem)mnuContextGameJoin.DropDownItems[0];
                 toolStripMenuItem.Checked = true;
-                CurrentCustomer.Ini.Write(dh.aky() + gInfo.Sim, dh.ald(), gameContextTag.Name);
+                CurrentCustomer.Ini.Write(dh.aky() + gInfo.Sim, dh.auj(), ((GameContextTag)toolStripMenuItem.Tag).Name);
             }
             else if (flag)
             {

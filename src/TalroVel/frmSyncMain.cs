@@ -211,9 +211,10 @@ public partial class frmSyncMain : Form
             Vars.Log.Append("set com_arg iRi: " + Vars.IniFile);
         }
 
-        // An empty saved setting falls back to the default file.
+        // An empty saved setting falls back to the default file. A saved league is a bare ini name
+        // in the program's folder, where the league inis are read.
         if (Vars.IniFile.Length == 0) Vars.IniFile = Vars.DefaultIniFile;
-        if (!IOHelper.FileExists(Vars.IniFile))
+        if (!IOHelper.FileExists(Vars.IniFile) && !IOHelper.FileExists(System.IO.Path.Combine(Application.StartupPath, Vars.IniFile)))
         {
             // Without a settings file, the first known league is used; only when no league is
             // known at all does startup stop with an error.

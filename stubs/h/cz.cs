@@ -4,21 +4,36 @@ namespace h
 {
     internal static class cz
     {
+        internal static string 슟시() { return "슟시"; }
         internal static string 슬() { return "슬"; }
         internal static string 싃() { return "싃"; }
+        internal static string 싋슓() { return "싋슓"; }
         internal static string 싋슱() { return "싋슱"; }
         internal static string 싋슴() { return "싋슴"; }
         internal static string 싋슶() { return "싋슶"; }
+        internal static string 싋슽() { return "싋슽"; }
+        internal static string 싋슿() { return "싋슿"; }
         internal static string 싋싄() { return "싋싄"; }
         internal static string 싋싵() { return "싋싵"; }
+        internal static string 싋싶() { return "싋싶"; }
         internal static string 싋싿() { return "싋싿"; }
         internal static string 싋쌀() { return "싋쌀"; }
         internal static string 싋쌂() { return "싋쌂"; }
         internal static string 싋쌄() { return "싋쌄"; }
         internal static string 싋쌉() { return "싋쌉"; }
         internal static string 싲() { return "싲"; }
+        internal static string 싲슘() { return "싲슘"; }
         internal static string 싲슦() { return "싲슦"; }
+        internal static string 싲슪() { return "싲슪"; }
+        internal static string 싲슱() { return "싲슱"; }
+        internal static string 싲싆() { return "싲싆"; }
+        internal static string 싲싌() { return "싲싌"; }
+        internal static string 싲싔() { return "싲싔"; }
+        internal static string 싲실() { return "싲실"; }
         internal static string 싲심() { return "싲심"; }
+        internal static string 싲싴() { return "싲싴"; }
+        internal static string 싲싸() { return "싲싸"; }
+        internal static string 싲쌀() { return "싲쌀"; }
         internal static string 싷슐() { return "싷슐"; }
         internal static string 싷슘() { return "싷슘"; }
         internal static string 싷슜() { return "싷슜"; }
@@ -51,6 +66,10 @@ namespace h
         internal static string 싷싴() { return "싷싴"; }
         internal static string 싷싸() { return "싷싸"; }
         internal static string 싻() { return "싻"; }
+        internal static string 싾슦() { return "싾슦"; }
+        internal static string 싾슺() { return "싾슺"; }
+        internal static string 싾싌() { return "싾싌"; }
+        internal static string 싾싡() { return "싾싡"; }
         internal static string 쌇싏() { return "쌇싏"; }
     }
 }

@@ -167,9 +167,9 @@ namespace TalroVel.Tests
         public void TemplateSwitchShowsTheFileTexts_EnglishItemSwitchesBackAndIsKept()
         {
             // The custom file's lines hold the separator phrase, a hidden text whose stand-in is
-            // its own name.
+            // its own name; a line without ';' is skipped.
             string file = Path.Combine(_run.GameFolder, "custom-lang.txt");
-            File.WriteAllLines(file, new[] { "MnuAbout;About phrSpace custom", "BtnExit;Quit phrSpace custom" });
+            File.WriteAllLines(file, new[] { "MnuAbout;About phrSpace custom", "no key phrSpace here", "BtnExit;Quit phrSpace custom" });
             _run.Run(Start("/template:" + file), form =>
             {
                 Assert.Equal("About phrSpace custom", Field<ToolStripMenuItem>(form, "mnuAbout").Text);
@@ -300,6 +300,10 @@ namespace TalroVel.Tests
                     frmAbout about = Application.OpenForms.OfType<frmAbout>().Single();
                     Assert.True(about.Visible);
                     Assert.Equal(Vars.Lang.GetString(h.dh.amp()), about.Text);
+                    // Closed with its button, it opens anew.
+                    ((TalroVel.CustomControls.CustomButton)typeof(frmAbout).GetField("btnClose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(about)).PerformClick();
+                    Field<ToolStripMenuItem>(form, "mnuAbout").PerformClick();
+                    Assert.True(Application.OpenForms.OfType<frmAbout>().Single().Visible);
 
                     Field<ToolStripMenuItem>(form, "mnuHelp").PerformClick();
                 });

@@ -127,6 +127,23 @@ namespace TalroVel.Tests
                     Assert.Equal(new[] { "AfterSync", "Recorder" }, Vars.Externals.ExternalPrograms.Select(e => e.Name).OrderBy(n => n));
                     Assert.False(Get<ToolStripMenuItem>(form, "mnuContextExternalGame").Checked);
                     Assert.False(Get<ToolStripMenuItem>(form, "mnuContextExternalSync").Checked);
+
+                    // Cancel drops a changed check box, also for the next OK.
+                    string[] kept = File.ReadAllLines(utilsIni);
+                    bool[] enabled = Vars.Externals.ExternalPrograms.Select(e => e.Enabled).ToArray();
+                    foreach (string button in new[] { "btnCancel", "btnOK" })
+                        Drive(form, () =>
+                        {
+                            var external = Open<frmExternal>(form);
+                            form.Invoke((MethodInvoker)(() =>
+                            {
+                                var list = Get<CheckedListBox>(external, "chkExternal");
+                                if (button == "btnCancel") list.SetItemChecked(0, !list.GetItemChecked(0));
+                                Get<CustomControls.CustomButton>(external, button).PerformClick();
+                            }));
+                        }, () => form.btnExternal.PerformClick());
+                    Assert.Equal(enabled, Vars.Externals.ExternalPrograms.Select(e => e.Enabled));
+                    Assert.Equal(kept, File.ReadAllLines(utilsIni));
                 });
             }
             finally

@@ -74,6 +74,13 @@ namespace TalroVel.Tests
                 Assert.True(Item(form, "mnuContextGameJoin", "ISI Cup - League One ISI Server").Checked);
                 Assert.False(Item(form, "mnuContextGameJoin", "NotJoinServer").Checked);
                 Assert.True(Item(form, "mnuContextGameProfile", "Driver").Checked);
+                // A click on the chosen server un-chooses it: "not join".
+                Item(form, "mnuContextGameJoin", "ISI Cup - League One ISI Server").PerformClick();
+            });
+            _run.Run(_args, form =>
+            {
+                Assert.True(Item(form, "mnuContextGameJoin", "NotJoinServer").Checked);
+                Assert.False(Item(form, "mnuContextGameJoin", "ISI Cup - League One ISI Server").Checked);
             });
         }
 

@@ -95,8 +95,11 @@ namespace TalroVel.Tests
         public void ChoosingLeagueTwoListsItsSeries()
         {
             // The program also reads the league inis lying in its own folder.
-            string two = Path.Combine(Application.StartupPath, "league-two.ini");
+            string two = Path.Combine(Application.StartupPath, "league-two.ini"), one = Path.Combine(Application.StartupPath, "league-one.ini");
             File.Copy(Path.Combine(ProgramRun.Root, "stubs", "sample", "league-two.ini"), two, true);
+            File.Copy(Path.Combine(ProgramRun.Root, "stubs", "sample", "league-one.ini"), one, true);
+            // Only there (the unattended sync's copy in the game folder would be found by chance).
+            File.Delete(Path.Combine(_run.GameFolder, "league-two.ini"));
             try
             {
                 _run.Run(_args, form =>
@@ -107,8 +110,10 @@ namespace TalroVel.Tests
                     // Oval Night is a series of another game.
                     Assert.Equal(new[] { "Rookie Series" + Vars.PassString }, SeriesNames(form));
                 });
+                // The chosen league opens at the next start.
+                _run.Run(new[] { "/noUpd" }, form => Assert.Equal("League Two", Vars.CurrentCustomer.LeagueName));
             }
-            finally { File.Delete(two); }
+            finally { File.Delete(two); File.Delete(one); }
         }
 
         [Fact]

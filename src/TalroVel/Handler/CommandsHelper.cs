@@ -18,6 +18,10 @@ namespace TalroVel.Handler
         public static readonly string FptMinPort = h.dh.akc();
         public static readonly string FtpMaxPort = h.dh.akd();
 
+        // the Start button's caption, and its suffix in dedicated-server mode (as the menu toggle writes them)
+        public static readonly string LetsDrive = h.dh.ajy();
+        public static readonly string DediFilter = h.dh.ajz();
+
         // language keys
         public const string Loading = "Loading";
         public const string AppCaption = "AppCaption";
@@ -35,8 +39,6 @@ namespace TalroVel.Handler
         public const string MenuTools = "MenuTools";
         public const string MissingIni = "MissingIni";
         public const string DownloadingSeriesList = "DownloadingSeriesList";
-        public const string LetsDrive = "LetsDrive";
-        public const string DediFilter = "DediFilter";
         public const string SyncReport = "SyncReport";
         public const string SeriesCouldNotBeParsed = "SeriesCouldNotBeParsed";
         public const string Check = "Check";

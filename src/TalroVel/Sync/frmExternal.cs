@@ -101,6 +101,8 @@ namespace TalroVel.Sync
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
+            // The list holds the shared entries, so edits are dropped by reading them again.
+            Vars.Externals.Read();
             DialogResult = DialogResult.Cancel;
             Close();
         }

@@ -299,9 +299,8 @@ namespace TalroVel.Sync.Locale
                     if (sLine.Trim().Length > 0 && sLine.Contains(GetString("phrSpace")) && !sLine.Trim().StartsWith(GetString("phrComment")) && !sLine.Trim().StartsWith(GetString("phrCommentSingleQuote")) && !sLine.Trim().StartsWith(GetString("phrCommentDouble")))
                     {
                         string[] kv = sLine.Trim().Split(new char[] { ';' }, 2);
+                        if (kv.Length < 2) continue;
                         string key = kv[0].Trim();
-                        // The filter above checks for a space rather than ';', so a line without
-                        // ';' reaches this point and kv[1] is read from a one-element array.
                         string value = kv[1].Trim();
 
                         try

@@ -71,7 +71,7 @@ namespace TalroVel.Sync.Utils
         /// <param name="title">Help form title</param>
         public static void About_Show(string message, string title)
         {
-            if (Vars.frmAbout == null)
+            if (Vars.frmAbout == null || Vars.frmAbout.IsDisposed)
             {
                 Vars.frmAbout = new frmAbout(message, title);
             }

@@ -1,4 +1,4 @@
-namespace Sync.Properties {
+namespace TalroVel.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

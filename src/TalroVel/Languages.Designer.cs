@@ -1,4 +1,4 @@
-namespace Sync {
+namespace TalroVel {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
