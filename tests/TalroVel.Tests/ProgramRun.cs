@@ -33,6 +33,8 @@ namespace TalroVel.Tests
             {
                 WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             });
+            // its request log is read, so a full pipe cannot stop the service
+            _service.BeginErrorReadLine();
             string first = _service.StandardOutput.ReadLine();
             string port = first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
