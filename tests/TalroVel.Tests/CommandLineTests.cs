@@ -307,7 +307,7 @@ namespace TalroVel.Tests
 
                     Field<ToolStripMenuItem>(form, "mnuHelp").PerformClick();
                 });
-                for (int i = 0; i < 50 && !File.Exists(record); i++) Thread.Sleep(100);
+                for (int i = 0; i < 50 && !(File.Exists(record) && new FileInfo(record).Length > 0); i++) Thread.Sleep(100);
                 Assert.Equal(browser, File.ReadAllText(record).Trim());
             }
             finally

@@ -173,11 +173,12 @@ namespace TalroVel.Tests
             Assert.Contains("<h1>ISI Cup</h1>", File.ReadAllText(saved));
         }
 
-        // The lines a stand-in program file of the game folder recorded (it runs on its own).
+        // The lines a stand-in program file of the game folder recorded (it runs on its own, and
+        // its file is there before its lines are).
         private string[] Recorded(string program)
         {
             string file = Path.Combine(_run.GameFolder, program + ".args");
-            for (int i = 0; i < 50 && !File.Exists(file); i++)
+            for (int i = 0; i < 50 && !(File.Exists(file) && new FileInfo(file).Length > 0); i++)
                 Thread.Sleep(100);
             return File.ReadAllLines(file);
         }
