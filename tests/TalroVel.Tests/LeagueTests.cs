@@ -31,13 +31,7 @@ namespace TalroVel.Tests
                 Directory.CreateDirectory(dir.Replace(from, Data));
             foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
                 File.Copy(file, file.Replace(from, Data));
-            _service = Process.Start(new ProcessStartInfo("python3", "stubs/server/syncservice.py --port 0 --data " + Data)
-            {
-                WorkingDirectory = ProgramRun.Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
-            });
-            _service.BeginErrorReadLine();
-            string first = _service.StandardOutput.ReadLine();
-            Url = "http://127.0.0.1:" + first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
+            _service = ProgramRun.StartService(Data, out Url);
         }
 
         /// <summary>Points the program's requests at this service (after ProgramRun set its own).</summary>

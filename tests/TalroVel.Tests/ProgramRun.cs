@@ -29,18 +29,29 @@ namespace TalroVel.Tests
             IniFile = Path.Combine(GameFolder, "league-one.ini");
             File.Copy(Path.Combine(Root, "stubs", "sample", "league-one.ini"), IniFile);
 
-            _service = Process.Start(new ProcessStartInfo("python3", "stubs/server/syncservice.py --port 0 --data stubs/sample/service")
+            _service = StartService("stubs/sample/service", out string url);
+            Environment.SetEnvironmentVariable("http_proxy", url);
+            // The framework reads http_proxy once per process: a later fixture (another test class) sets its own service.
+            System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy(url);
+            Environment.CurrentDirectory = GameFolder;
+        }
+
+        /// <summary>
+        /// Starts the sync web service stand-in over the data folder on a free port and gives its
+        /// address. Its request log (stderr) is read in any case, so a full pipe cannot stop the
+        /// service; log receives its lines.
+        /// </summary>
+        internal static Process StartService(string data, out string url, DataReceivedEventHandler log = null)
+        {
+            var service = Process.Start(new ProcessStartInfo("python3", "stubs/server/syncservice.py --port 0 --data \"" + data + "\"")
             {
                 WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             });
-            // its request log is read, so a full pipe cannot stop the service
-            _service.BeginErrorReadLine();
-            string first = _service.StandardOutput.ReadLine();
-            string port = first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
-            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
-            // The framework reads http_proxy once per process: a later fixture (another test class) sets its own service.
-            System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + port);
-            Environment.CurrentDirectory = GameFolder;
+            if (log != null) service.ErrorDataReceived += log;
+            service.BeginErrorReadLine();
+            string first = service.StandardOutput.ReadLine();
+            url = "http://127.0.0.1:" + first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
+            return service;
         }
 
         /// <summary>

@@ -76,19 +76,13 @@ namespace TalroVel.Tests
                     File.Copy(file, Path.Combine(game, Path.GetFileName(file)));
                 File.Copy(Path.Combine(ProgramRun.Root, "stubs", "sample", "league-one.ini"), Path.Combine(game, "league-one.ini"));
 
-                _service = Process.Start(new ProcessStartInfo("python3", "stubs/server/syncservice.py --port 0 --data \"" + Path.Combine(Folder, "service") + "\"")
-                {
-                    WorkingDirectory = ProgramRun.Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
-                });
-                string first = _service.StandardOutput.ReadLine();
-                _service.ErrorDataReceived += (s, e) => { lock (Requests) Requests.AppendLine(e.Data); };
-                _service.BeginErrorReadLine();
+                _service = ProgramRun.StartService(Path.Combine(Folder, "service"), out string url, (s, e) => { lock (Requests) Requests.AppendLine(e.Data); });
 
                 var start = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramFolder, "TalroVel.exe") + "\" \"/ini:" + Path.Combine(game, "league-one.ini") + "\"")
                 {
                     WorkingDirectory = game, UseShellExecute = false
                 };
-                start.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + first.Substring(first.LastIndexOf(':') + 1).Split(',')[0];
+                start.EnvironmentVariables["http_proxy"] = url;
                 Child = Process.Start(start);
             }
 
