@@ -168,19 +168,21 @@ namespace TalroVel.CustomControls
                 // The gradient spans the whole control, and the final true argument scales the
                 // angle with the rectangle's proportions. A zero Width or Height makes this
                 // constructor throw.
-                LinearGradientBrush brush = new LinearGradientBrush(new Rectangle(0, 0, Width, Height), _startColor, _endColor, _angle, true);
-                e.Graphics.FillRectangle(brush, 0, 0, this.Width, this.Height);
+                using (LinearGradientBrush brush = new LinearGradientBrush(new Rectangle(0, 0, Width, Height), _startColor, _endColor, _angle, true))
+                    e.Graphics.FillRectangle(brush, 0, 0, this.Width, this.Height);
             }
 
             if (_drawShadow)
             {
                 // The shadow is drawn at the text origin plus the float offsets, e.g. padding 3,3
                 // with offsets 0,2 gives 3,5.
-                e.Graphics.DrawString(Text, Font, new SolidBrush(_shadowColor), Left + _xOffset, Top + _yOffset, StringFormat.GenericDefault);
+                using (SolidBrush shadowBrush = new SolidBrush(_shadowColor))
+                    e.Graphics.DrawString(Text, Font, shadowBrush, Left + _xOffset, Top + _yOffset, StringFormat.GenericDefault);
             }
 
             // The foreground text is drawn last so it stays on top of the shadow.
-            e.Graphics.DrawString(Text, Font, new SolidBrush(ForeColor), Left, Top, StringFormat.GenericDefault);
+            using (SolidBrush textBrush = new SolidBrush(ForeColor))
+                e.Graphics.DrawString(Text, Font, textBrush, Left, Top, StringFormat.GenericDefault);
         }
 
         protected override void Dispose(bool disposing)
