@@ -100,10 +100,12 @@ namespace TalroVel.CustomControls
                 // The divider colour follows the button state, matching the border colours.
                 if (ButtonState == CustomButtonState.Hot)
                 {
+                    p.Dispose();
                     p = new Pen(HoverBorderColor);
                 }
                 else if (ButtonState == CustomButtonState.Pressed)
                 {
+                    p.Dispose();
                     p = new Pen(PressedBorderColor);
                 }
                 e.Graphics.DrawLine(
@@ -111,6 +113,7 @@ namespace TalroVel.CustomControls
                              new Point(pos, top),
                              new Point(pos, bottom)
                              );
+                p.Dispose();
                 //Draw the triangle
                 Brush triangleBrush = SystemBrushes.ButtonFace;
                 Point[] triangle = { new Point(rightBound, middle), new Point(rightBound + 7, middle), new Point(rightBound + 3, middle + 4) };
