@@ -125,9 +125,12 @@ namespace TalroVel.CustomControls
         {
             Rectangle rec = new Rectangle(0, 0, this.Width, this.Height);
 
+            if (brushBackcolor != null) brushBackcolor.Dispose();
+            if (brushForecolor != null) brushForecolor.Dispose();
+
             // The track goes from a lightened BackColor at the top to BackColor at the bottom. A
-            // negative GradientBackColor would make LightenColor throw.
-            brushBackcolor = new LinearGradientBrush(rec, LightenColor(this.BackColor, m_GradientBackColor), this.BackColor, LinearGradientMode.Vertical);
+            // negative GradientBackColor darkens the top instead.
+            brushBackcolor = new LinearGradientBrush(rec, DarkenColor(this.BackColor, -m_GradientBackColor), this.BackColor, LinearGradientMode.Vertical);
 
             // Themed bar drawing applies only when visual styles are available. The fill right
             // after covers the whole control either way.
