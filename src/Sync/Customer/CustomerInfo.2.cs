@@ -108,7 +108,7 @@ namespace Sync.Customer {
 
                 // An empty or missing LeagueName falls back to the customer name. That fallback is
                 // not written to the INI file.
-                if (!string.IsNullOrEmpty(d.Sync.LeagueName)) {
+                if (d.Sync.LeagueName() && !string.IsNullOrEmpty(d.Sync.LeagueName)) {
                     LeagueName = d.Sync.LeagueName;
                     Ini.Write("Main", "LeagueName", LeagueName);
                     Ini.Save();
@@ -159,7 +159,7 @@ namespace Sync.Customer {
                 // These are the default flags when the server sends none, or when
                 // Vars.UseServerProperties is off. A value of zero or less never replaces them.
                 Properties = ServerProperties.Warn_on_required_syncversion_change | ServerProperties.FTP_Host_is_fixed | ServerProperties.Server_Url_is_fixed | ServerProperties.Server_Url_is_fixed_with_ChangeLogFiles;
-                if (Vars.UseServerProperties && d.Sync.Properties > 0) {
+                if (Vars.UseServerProperties && d.Sync.Properties() && d.Sync.Properties > 0) {
                     Properties = (ServerProperties)d.Sync.Properties;
                 }
 
