@@ -116,10 +116,10 @@ namespace Sync.Customer
                 // An ini "customer" value overrides the login-derived name; an empty value keeps
                 // the login.
                 if (Ini.ReadString(Vars.ServerAccessToken, "customer").Length > 0) { Customer = Ini.ReadString(Vars.ServerAccessToken, "customer"); }
-                // The suffix is cut from FTP_Master_User, not from Customer, so an ini "customer"
-                // value ending in "_sync" is replaced by the login minus five characters. For
-                // example, "abc_sync" as login gives "abc".
-                if (Customer.ToLowerInvariant().EndsWith("_sync")) { Customer = FTP_Master_User.Substring(0, FTP_Master_User.Length - 5); }
+                // The suffix is cut from Customer itself, so a customer value ending in "_sync"
+                // loses those five characters. For
+                // example, "abc_sync" gives "abc".
+                if (Customer.ToLowerInvariant().EndsWith("_sync")) { Customer = Customer.Substring(0, Customer.Length - 5); }
                 // LeagueName falls back to the ini file name when no customer name is left, then
                 // an ini "league" value overrides both.
                 LeagueName = (Customer.Length > 0) ? Customer : IniName;
