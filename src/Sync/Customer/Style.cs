@@ -377,7 +377,12 @@ namespace Sync.Customer
                     // ratio is not kept.
                     if (Vars.frmSync.ClientSize != imgSize)
                     {
-                        img = resizeImage(img, Vars.frmSync.ClientSize);
+                        Image resized = resizeImage(img, Vars.frmSync.ClientSize);
+                        if (resized != img)
+                        {
+                            img.Dispose();
+                            img = resized;
+                        }
                     }
                     
                     Vars.frmSync.BackgroundImage = img;
