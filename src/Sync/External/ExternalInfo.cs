@@ -164,6 +164,10 @@ namespace Sync.External
                 return;
             }
 
+            if (this.ProcessInfo != null)
+            {
+                this.ProcessInfo.Dispose();
+            }
             this.ProcessInfo = new Process();
             this.ProcessInfo.StartInfo.FileName = this.FullFilename;
             this.ProcessInfo.StartInfo.Arguments = this.Arguments;
@@ -187,6 +191,8 @@ namespace Sync.External
             catch (Exception e)
             {
                 Vars.Log.Append(string.Format("   (!) Couldn't start [External.Run()]: {0} {1}", this.FullFilename, this.Arguments), e.Message);
+                this.ProcessInfo.Dispose();
+                this.ProcessInfo = null;
             }
             Vars.Log.Append("[ExternalInfo.Run()] OK.");
         }
