@@ -38,6 +38,7 @@ namespace Sync.Files
         private DateTime _GameIndexDate = Vars.DATE_ZERO;
 
         private bool bFinishedWithErrors;
+        private bool bScanFailed;
         private string sFailedFile = h.cz.쌊슺();
         private string DIR_SEP = System.IO.Path.DirectorySeparatorChar.ToString();
         private ulong SteamID;
@@ -155,7 +156,7 @@ namespace Sync.Files
                 Helper.WriteLog(Vars.Lang.GetString(h.cz.쌊싟()), true);
 
                 // listMe = listLocal - listRemote -> Loeschliste
-                if (Vars.CurrentCustomer.RemoveUnusedFiles)
+                if (Vars.CurrentCustomer.RemoveUnusedFiles && !bScanFailed)
                 {
                     CheckUnusedFiles();
                     CheckUnusedDirectories();
@@ -169,7 +170,7 @@ namespace Sync.Files
                 if (Helper.CheckAbort(h.cz.쌊슐())) { return false; }
 
                 // unbenutzte Dateien und Verzeichnisse loeschen
-                if (Vars.CurrentCustomer.RemoveUnusedFiles)
+                if (Vars.CurrentCustomer.RemoveUnusedFiles && !bScanFailed)
                 {
                     bool bHasError = false;
                     Vars.Log.Append(h.cz.쌊싓());
@@ -1253,6 +1254,7 @@ namespace Sync.Files
         {
             Vars.Log.Append(h.cz.싁싵());
             bool bFirstRun = true;
+            bScanFailed = false;
             try
             {
                 int MaxFiles = 0;
@@ -1473,6 +1475,8 @@ namespace Sync.Files
             catch (Exception ex)
             {
                 Vars.Log.Append(h.cz.싁슕() + ex.Message + Helper.GetStackTrace(ex.StackTrace));
+                bScanFailed = true;
+                bFinishedWithErrors = true;
             }
             finally
             {
@@ -1792,7 +1796,7 @@ namespace Sync.Files
                 }
 
                 Vars.Log.Append(h.cz.싁싓() + Vars.listDelDir.Count.ToString());
-                Vars.Log.AppendHashSet(Vars.listDelete);
+                Vars.Log.AppendHashSet(Vars.listDelDir);
             }
 
             Vars.Log.Append(h.cz.싁슷());
@@ -2066,6 +2070,7 @@ namespace Sync.Files
             catch (Exception ex)
             {
                 Vars.Log.Append(h.cz.싁슩() + tFilename + h.cz.싁쌋() + ex.Message);
+                bFinishedWithErrors = true;
             }
             finally
             {
@@ -2158,6 +2163,7 @@ namespace Sync.Files
                     // CheckUnusedFiles.
                     string sFilename = sFile.Substring(sFile.IndexOf('|') + 1);
                     string sFilePath = IOHelper.CorrectPath(Path.GetDirectoryName(sFilename), true).ToLowerInvariant();
+                    Vars.BasePath = Vars.gInfo.GetBasePath(IOHelper.CorrectPath(Path.GetDirectoryName(sFilename), true), false);
 
                     // check if file is needed
                     if (!listUndeleteable.Contains(sFilePath)
