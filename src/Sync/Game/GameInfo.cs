@@ -40,7 +40,7 @@ namespace Sync.Game {
     private bool _isRFactor1Compatible;
     private readonly int GameIndexExpireDays = 60;
     private bool _appIdFileExisted;
-    private readonly bool _dediAppIdFileExisted;
+    private readonly bool _dediAppIdFileExisted = true;
 
     public Dictionary<string, GameProfileInfo> Profiles = new Dictionary<string, GameProfileInfo>();
     public Dictionary<string, GameOptionInfo> Options = new Dictionary<string, GameOptionInfo>();
@@ -144,9 +144,12 @@ namespace Sync.Game {
             prog.StartInfo.FileName = execute;
           }
           prog.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-          prog.Start();
-          // Process.Start with UseShellExecute may hand the start to an existing process. Reading
-          // Id then throws, and the catch below reports it.
+          // Process.Start with UseShellExecute may hand the start to an existing process. For a
+          // link this counts as a launch; otherwise reading Id then throws, and the catch below
+          // reports it.
+          if (!prog.Start() && IsLink(execute)) {
+            return true;
+          }
           return prog.Id > 0;
         } catch (Exception e) {
           MsgBox.Error(Vars.Lang.GetString(h.cz.싍슨(), execute), e.Message);
@@ -491,9 +494,9 @@ namespace Sync.Game {
       DediName = h.cz.싲();
       DediFullname = h.cz.싲();
 
-      // This resets only the game flag. _dediAppIdFileExisted is readonly and is never set in the
-      // code shown.
-      _appIdFileExisted = false;
+      // This resets only the game flag. _dediAppIdFileExisted is readonly and keeps its initial
+      // value.
+      _appIdFileExisted = true;
       _isRFactor1Compatible = false;
 
       Profiles.Clear();
@@ -1067,9 +1070,8 @@ namespace Sync.Game {
           if (IOHelper.FileExists(Path.Combine(BaseFolder, h.cz.쌊슑()))) {
             string[] cfgLines = File.ReadAllLines(Path.Combine(BaseFolder, h.cz.쌊슑()));
             if (cfgLines.Length != 0) {
-              // Split('=')[1] throws when the first line has no '='. That exception is not caught
-              // here.
-              installFolder = cfgLines[0].Split('=')[1];
+              // A first line without '=' gives an empty path, which is rejected below.
+              installFolder = cfgLines[0].IndexOf('=') >= 0 ? cfgLines[0].Split('=')[1] : h.cz.싲();
               if (string.IsNullOrEmpty(installFolder)) {
                 installFolder = h.cz.싲();
               }
@@ -1105,7 +1107,7 @@ namespace Sync.Game {
          if (IOHelper.FileExists(Path.Combine(CustomSkinsDir, h.cz.쌊쌈()))) {
             string[] cfgLines = File.ReadAllLines(Path.Combine(CustomSkinsDir, h.cz.쌊쌈()));
             if (cfgLines.Length != 0) {
-              string path = cfgLines[0].Split('=')[1].ToLowerInvariant().Trim();
+              string path = cfgLines[0].IndexOf('=') >= 0 ? cfgLines[0].Split('=')[1].ToLowerInvariant().Trim() : h.cz.싲();
               Vars.Log.Append(h.cz.쌊슼() + path);
               if (path.Length <= 3 || !IOHelper.DirExists(path)) {
                 Vars.Log.Append(h.cz.쌊싍());
