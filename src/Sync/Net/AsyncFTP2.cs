@@ -87,7 +87,7 @@ namespace Sync.Net
 
         public void Download(int ThreadNr)
         {
-            Vars.Log.Append(_ThreadNr.ToString() + "[AsyncFTP2][Download] Starting Thread...");
+            Vars.Log.Append(ThreadNr.ToString() + "[AsyncFTP2][Download] Starting Thread...");
 
             _IsRunning = true;
             _DoCompressed = _IsCompressed;
@@ -360,7 +360,7 @@ namespace Sync.Net
                                 // A retried file goes to the back of the shared queue, so other
                                 // files are tried first. DownloadCounter, raised in HandleError,
                                 // caps how often a file can come back this way.
-                                case TYPE_ERROR.Retry: { _FileQueue.Enqueue(_FO); bNextFile = true; break; }
+                                case TYPE_ERROR.Retry: { lock (_locker) { _FileQueue.Enqueue(_FO); } bNextFile = true; break; }
                                 // A 550 on the compressed copy has already switched _DoCompressed
                                 // off, so continue repeats the same file uncompressed. The finally
                                 // block still runs first and removes the partial cache and temp
@@ -368,6 +368,7 @@ namespace Sync.Net
                                 case TYPE_ERROR.Uncompressed: { te = TYPE_ERROR.None; continue; }
                                 default:
                                     {
+                                        bNextFile = true;
                                         break;
                                     }
                             }
