@@ -233,6 +233,16 @@ namespace Sync.Net {
                                 return;
                             }
 
+                            if(_LastError != string.Empty) {
+                                if(_ErrType == TYPE_ERROR.Next) {
+                                    skipToNext = true;
+                                }
+                                else {
+                                    isCancelled = true;
+                                }
+                                break;
+                            }
+
                             ProcessDownloadResult r = ProcessDownload(localDoCompressed);
                             if(r == ProcessDownloadResult.RetryNormal) {
                                 if(Helper.CheckAbort("AsyncHTTP.DownloadFile.GZ_Error")) {
@@ -252,7 +262,7 @@ namespace Sync.Net {
                             _Step = SET_DATE_LOCALFILE;
                             lock(_locker) {
                                 if(_SupportsCompressedFiles && localDoCompressed && RemoteFile.Length > 0) {
-                                    Vars.Log.Append(string.Format("logTransfer", new object[] { _ThreadNr, Helper.FormatFilesize(_FO.Size), tsEnd.TotalSeconds, Helper.FormatFilesize((long)(_FO.Size / (tsEnd.TotalSeconds > 0 ? tsEnd.TotalSeconds : 1))), Helper.FormatFilesize((long)(_FileSizeCurrent / (tsEnd.TotalSeconds > 0 ? tsEnd.TotalSeconds : 1))), Helper.FormatFilesize(_FileSizeCurrent) }));
+                                    Vars.Log.Append(string.Format(Vars.Lang.GetString("logTransfer"), new object[] { _ThreadNr, Helper.FormatFilesize(_FO.Size), tsEnd.TotalSeconds, Helper.FormatFilesize((long)(_FO.Size / (tsEnd.TotalSeconds > 0 ? tsEnd.TotalSeconds : 1))), Helper.FormatFilesize((long)(_FileSizeCurrent / (tsEnd.TotalSeconds > 0 ? tsEnd.TotalSeconds : 1))), Helper.FormatFilesize(_FileSizeCurrent) }));
 
                                     Vars.NumFilesTransferred++;
                                     Vars.listAsyncFilesizeTransferred[_ThreadNr] = 0;
@@ -263,7 +273,7 @@ namespace Sync.Net {
                                     Vars.listTransferredSeriesSizeZ[_FO.SeriesName] += _FileSizeCurrent;
                                 }
                                 else {
-                                    Vars.Log.Append(string.Format("logTransfer2", new object[] { _ThreadNr, Helper.FormatFilesize(_FO.Size), tsEnd.TotalSeconds, Helper.FormatFilesize((long)(_FO.Size / (tsEnd.TotalSeconds > 0 ? tsEnd.TotalSeconds : 1))) }));
+                                    Vars.Log.Append(string.Format(Vars.Lang.GetString("logTransfer2"), new object[] { _ThreadNr, Helper.FormatFilesize(_FO.Size), tsEnd.TotalSeconds, Helper.FormatFilesize((long)(_FO.Size / (tsEnd.TotalSeconds > 0 ? tsEnd.TotalSeconds : 1))) }));
 
                                     Vars.NumFilesTransferred++;
                                     Vars.listAsyncFilesizeTransferred[_ThreadNr] = 0;
@@ -668,6 +678,7 @@ namespace Sync.Net {
                 }
                 else if(_LastError.Contains("(404) Not Found")) {
                     _LastError = "err_WC_404";
+                    _ErrType = TYPE_ERROR.Next;
                 }
                 else {
                     if(e.Error.InnerException != null) {
