@@ -82,7 +82,7 @@ namespace Sync.Net
                 // never read, so null is returned.
                 if (NoResult)
                 {
-                    request.BeginGetResponse(null, null);
+                    request.BeginGetResponse(ar => { try { request.EndGetResponse(ar).Close(); } catch (WebException ex) { if (ex.Response != null) ex.Response.Close(); } }, null);
                 }
                 else { 
                     response = request.GetResponse();
@@ -92,6 +92,7 @@ namespace Sync.Net
             {
                 Vars.Log.Append(Resources.HttpAccess_GetUrlResponse_Error + request.Address.LocalPath + Resources.HttpAccess_GetUrlResponse_Status + webEx.Status.ToString() + Resources.HttpAccess_GetUrlResponse_Message + webEx.Message);
                 if (response != null) response.Close();
+                if (webEx.Response != null) webEx.Response.Close();
                 // A protocol error carries the server's status in the exception message;
                 // everything after the first '(' is returned prefixed with "E", so
                 // GetResponseErrorCode can read the next three characters as a numeric code. If
@@ -177,7 +178,17 @@ namespace Sync.Net
                             }
                         }
                         if (Helper.CheckAbort(Resources.HttpAccess_GetUrlResponse_Download))
+                        {
+                            Reader.Close();
+                            response.Close();
+                            frmSync.progressTotal.Value = oldTotal;
+                            frmSync.lblTotalSize.Text = "";
+                            frmSync.lblTransSpeed.Text = "";
+                            frmSync.lblSizeRemaining.Text = "";
+                            frmSync.lblSizeTransferred.Text = "";
+                            frmSync.lblTimeRemaining.Text = "";
                             return Resources.Abort;
+                        }
                     }
                     responseString = sBuilder.ToString();
                     // Restores the overall progress value saved before the transfer so the
@@ -233,6 +244,7 @@ namespace Sync.Net
             catch (WebException webEx)
             {
                 if (response != null) response.Close();
+                if (webEx.Response != null) webEx.Response.Close();
                 if (webEx.Status == WebExceptionStatus.ProtocolError)  // Engange Server can send error Code via ProtocolError
                     return "E" + webEx.Message.Substring(webEx.Message.IndexOf('(') + 1); // cut to error Code
                 else
@@ -267,6 +279,8 @@ namespace Sync.Net
             int iReadSize = 0;
             // The loop writes the final zero-length read too; that is harmless because writing 0
             // bytes changes nothing.
+            try
+            {
             do
             {
                 byte[] chunk = new byte[iChunkSize];
@@ -298,9 +312,19 @@ namespace Sync.Net
                 // On abort the partly written file is closed and left on disk.
                 if (Helper.CheckAbort(Resources.HttpAccess_GetUrlResponse_Download)) {
                     fileStream.Close();
+                    receiveStream.Close();
+                    response.Close();
                     return Resources.Abort;
                 }
             } while (iReadSize > 0);
+            }
+            catch
+            {
+                fileStream.Close();
+                receiveStream.Close();
+                response.Close();
+                throw;
+            }
 
             fileStream.Close();
 
