@@ -74,7 +74,7 @@ namespace Sync
 
                 // Debug logging turns on from either the command-line switch or the stored
                 // setting.
-                if (!debug && Settings.Get(cz.싲실()))
+                if (!debug && string.Equals(Settings.Get(cz.싲실()), bool.TrueString, StringComparison.OrdinalIgnoreCase))
                 {
                     debug = true;
                 }
