@@ -34,8 +34,8 @@ namespace Sync.Utils
         // Starts debugging if requested; the logfile is reset to empty.
         public DebugLog(bool Debug)
         {
-            _Enabled = Debug;
-            if (_Enabled)
+            _Enabled = false;
+            if (Debug)
             {
                 StartDebug();
             }
