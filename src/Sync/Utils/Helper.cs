@@ -522,10 +522,11 @@ namespace Sync.Utils {
         public static void OpenHelp(string area = "") {
             Vars.Log.Append((TR.CallForHelp + area).Trim());
             try {
-                Process p = new Process();
+                using (Process p = new Process()) {
                 p.StartInfo.FileName = Vars.HelpUrl;
                 p.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
                 p.Start();
+                }
             } catch (Exception e) {
                 Vars.Log.Append(TR.HelpFailure, e.Message);
             }
