@@ -87,6 +87,11 @@ namespace TalroVel.Sync.Utils
 
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
+            Font labelFont = label.Font;
+            Font textBoxFont = textBox.Font;
+            form.Dispose();
+            labelFont.Dispose();
+            textBoxFont.Dispose();
             return dialogResult;
         }
     }
