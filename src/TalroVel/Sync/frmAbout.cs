@@ -111,6 +111,7 @@ namespace TalroVel.Sync
             txtAbout.Location = new Point(12, 12);
             txtAbout.Margin = new Padding(3, 2, 3, 2);
             txtAbout.Multiline = true;
+            txtAbout.ReadOnly = true;
             txtAbout.Name = "";
             txtAbout.ScrollBars = ScrollBars.Both;
             txtAbout.Size = new Size(519, 326);
