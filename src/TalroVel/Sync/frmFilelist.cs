@@ -273,6 +273,10 @@ namespace TalroVel.Sync
 				{
 					MsgBox.Error(ex.Message);
 				}
+				catch (UnauthorizedAccessException ex)
+				{
+					MsgBox.Error(ex.Message);
+				}
 			}
 		}
 		/// <summary>
