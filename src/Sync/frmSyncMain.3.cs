@@ -80,10 +80,10 @@ namespace Sync
             Vars.WebSync_Base = Vars.WebSync_Domains[ Vars.WebSync_Number ] + Vars.WebSync_BaseFolder;
 
 			if (ini.ReadString("FTP", "base_folder").ToString().Trim().Length > 0) {
-				Vars.WebSync_Base = ini.ReadString("FTP", "base_folder").ToString().Trim().ToLowerInvariant();
+				Vars.WebSync_Base = ini.ReadString("FTP", "base_folder").ToString().Trim();
 				Vars.WebSync_Base = Vars.WebSync_Base.Replace('\\', '/');
 
-                if (!Vars.WebSync_Base.StartsWith("http://") && !Vars.WebSync_Base.StartsWith("https://"))
+                if (!Vars.WebSync_Base.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !Vars.WebSync_Base.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                 {
                     Vars.WebSync_Base = "http://" + Vars.WebSync_Base;
                 }
@@ -407,14 +407,25 @@ namespace Sync
 			if (dt_StoredServerResults != Vars.DATE_ZERO && dt_StoredServerResults != dt_LastIndexed) {
 				item.Text = Vars.ContentUpdateAvailableMarker + " " + item.Text;
 				item.ToolTipText = Vars.Lang.GetString("ContentUpdateAvailable") + "\r\n" + item.ToolTipText;
-                item.Font = new Font(item.Font.FontFamily, item.Font.SizeInPoints, (Vars.SeriesFilter.Length == 0 ? FontStyle.Bold : (FontStyle.Bold | FontStyle.Italic)));
+                item.Font = GetSeriesItemFont(item.Font, (Vars.SeriesFilter.Length == 0 ? FontStyle.Bold : (FontStyle.Bold | FontStyle.Italic)));
             }
             else {
                 if (Vars.SeriesFilter.Length > 0) {
-                    item.Font = new Font(item.Font.FontFamily, item.Font.SizeInPoints, FontStyle.Italic);
+                    item.Font = GetSeriesItemFont(item.Font, FontStyle.Italic);
                 }
             }
         }
+
+		private readonly Dictionary<FontStyle, Font> seriesItemFonts = new Dictionary<FontStyle, Font>();
+
+		private Font GetSeriesItemFont(Font baseFont, FontStyle style) {
+			Font font;
+			if (!seriesItemFonts.TryGetValue(style, out font)) {
+				font = new Font(baseFont.FontFamily, baseFont.SizeInPoints, style);
+				seriesItemFonts[style] = font;
+			}
+			return font;
+		}
 
 		private void UpdateServerProperties()
         {
