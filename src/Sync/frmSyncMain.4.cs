@@ -106,11 +106,11 @@ namespace Sync
             // Saving on every toggle keeps the ini in step even if the app closes before a sync.
             customer.Ini.Save();
 
-            // CheckedItems still counts this item when it is being unchecked, so the count alone
-            // can keep OK enabled one change too long. A non-bitwise OR of the same two values
-            // would behave the same here.
+            // CheckedItems still counts this item when it is being unchecked, so its current state
+            // is taken off the count. A non-bitwise OR of the same two values would behave the
+            // same here.
             this.btnOK.Enabled =
-                (lstSeries.CheckedItems.Count > 0) | bChecked;
+                ((lstSeries.CheckedItems.Count - (e.CurrentValue == CheckState.Checked ? 1 : 0)) > 0) | bChecked;
 
             InfoBox();
         }
@@ -227,11 +227,18 @@ namespace Sync
                 CustomerInfo customer =
                     getSelectedCustomer();
 
-                // If no customer is selected, this return skips the clean-up at the end of the
-                // handler. The buttons stay disabled, IsRunning stays true and OK still shows the
-                // abort text.
+                // If no customer is selected, the running state, the buttons and the OK text are
+                // restored before returning.
                 if (customer == null)
                 {
+                    Vars.IsRunning =
+                        false;
+
+                    EnableButtons();
+
+                    this.btnOK.Text =
+                        Vars.Lang.GetString(h.cz.슑쌁());
+
                     return;
                 }
 
