@@ -37,7 +37,7 @@ namespace Sync {
     }
 
     private void lstSeries_EnabledChanged(object sender, EventArgs e) {
-      lstSeries_ReadOnly(!Enabled);
+      lstSeries_ReadOnly(!lstSeries.Enabled);
     }
 
     private void lstSeries_ReadOnly(bool bReadOnly) {
