@@ -156,14 +156,14 @@ namespace Sync
             FormHelper.Info_SetMessage(Vars.Lang.GetString(s()));
 
             //Timezone
-            var iTimezone = DateTime.Now - DateTime.UtcNow;
+            var iTimezone = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now);
             // Hours truncates toward zero, so a half-hour offset such as +5:30 is stored as 5; a
             // negative offset keeps its minus sign in the value itself.
             Vars.dTimezone = iTimezone.Hours;
             var dst = DateTime.Now.IsDaylightSavingTime();
-            // The sign is written separately before the number, so a negative offset appears with
-            // two minus signs in the log.
-            Vars.Log.Append(s() + (Vars.dTimezone >= 0 ? "+" : "-") + Vars.dTimezone.ToString() + s() + dst.ToString());
+            // A plus sign is written before a non-negative number; a negative number carries its
+            // own minus sign.
+            Vars.Log.Append(s() + (Vars.dTimezone >= 0 ? "+" : "") + Vars.dTimezone.ToString() + s() + dst.ToString());
             // The difference between local time and UTC already includes daylight saving, so one
             // hour is taken off to keep the standard offset; for example a +2 difference in summer
             // is stored as 1.
