@@ -150,7 +150,7 @@ namespace TalroVel.Sync
             {
                 dlgSaveAs.FileName = sFileName;
                 
-                // Only an IOException is caught and shown, and a cancelled dialog writes nothing.
+                // IO and access errors are caught and shown, and a cancelled dialog writes nothing.
                 if(dlgSaveAs.ShowDialog() == DialogResult.OK)
                 {
                     sFileName = dlgSaveAs.FileName;
@@ -165,10 +165,19 @@ namespace TalroVel.Sync
             {
                 MsgBox.Error(ex.Message);
             }
+            catch(UnauthorizedAccessException ex)
+            {
+                MsgBox.Error(ex.Message);
+            }
         }
 
         private void webHTML_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
+            if (e.Url != null && e.Url.ToString() == "about:blank")
+            {
+                return;
+            }
+
             EnableDisableControls(true);
 
             label.Text = string.Empty;
@@ -201,8 +210,8 @@ namespace TalroVel.Sync
         {
             ViewerInfo oItem = (ViewerInfo)(cboUrl.SelectedItem as ComboBoxItem).Value;
 
-            SetUrl(oItem);
             SetTitle(oItem.ToString());
+            SetUrl(oItem);
 
             // Announcements can't be saved, so the Save button is hidden for them.
             btnFileSaveAs.Visible = !(oItem.Type == ViewerInfo.ViewerInfoType.Announcement);
@@ -259,6 +268,10 @@ namespace TalroVel.Sync
             HttpAccess.BuildUserAgentString();
             // Rebuilds the user agent, then reloads whatever address the browser shows now; unlike
             // SetUrl it leaves the settings dates untouched.
+            if (webHTML.Url == null)
+            {
+                return;
+            }
             string url = webHTML.Url.ToString();
             webHTML.Navigate(url, null, null, "USER-AGENT: " + HttpAccess.mUserAgent);
         }
