@@ -5,7 +5,7 @@
  * Validating events, runs it modally and disposes it. While it is open, the form is reachable
  * through the shared static field, so LabelText and InputText can change it from event handlers or
  * other threads. Inside the form, the label resizes itself and the layout to fit its wrapped text.
- * The OK button stays disabled while the text box is empty.
+ * Unless empty input is allowed, the OK button stays disabled while the text box is empty.
  */
 #region
 
@@ -236,14 +236,13 @@ namespace System.Windows.Forms
             // below.
             _inputBox = new _InputBox();
 
-            _inputBox.AllowEmpty(passwordMask);
-            _inputBox.SetPasswordMask(allowEmpty);
+            _inputBox.AllowEmpty(allowEmpty);
+            _inputBox.SetPasswordMask(passwordMask);
             // Setting the label text fires the label's TextChanged handler, which sizes the label
             // and the form to the wrapped text before the dialog is shown.
             _inputBox.SetLabelText(label);
             // A non-empty default raises the text box's TextChanged event, which enables OK. A
-            // null or empty default raises no change, so OK keeps the state it was given during
-            // construction.
+            // null or empty default raises no change, so OK keeps the state AllowEmpty gave it.
             _inputBox.SetInputText(defaultInput);
             _inputBox.Text = text;
             // With no owner there is no parent to centre on, so the screen is used instead.
@@ -411,6 +410,13 @@ namespace System.Windows.Forms
             public void AllowEmpty(bool value)
             {
                 _allowEmpty = value;
+                _inputBox.TextChanged -= InputBox_TextChanged;
+                if (!_allowEmpty)
+                {
+                    _inputBox.TextChanged += InputBox_TextChanged;
+                }
+
+                GetOkButton().Enabled = _allowEmpty || _inputBox.Text != String.Empty;
             }
             #endregion
 
@@ -505,7 +511,7 @@ namespace System.Windows.Forms
             }
 
             /// <summary>
-            /// This handler is attached only when _allowEmpty was false during construction. Any
+            /// This handler is attached only while _allowEmpty is false. Any
             /// non-empty text, even a single space, enables OK.
             /// </summary>
             private void InputBox_TextChanged(object sender, EventArgs e)
@@ -584,8 +590,8 @@ namespace System.Windows.Forms
             private readonly TextBox _inputBox = new TextBox();
 
             /// <summary>
-            /// This flag is consulted by InitializeComponent only once, at construction, to decide
-            /// whether the empty-text check is hooked and whether OK starts enabled.
+            /// This flag is consulted by InitializeComponent at construction, and again by AllowEmpty
+            /// when set, to decide whether the empty-text check is hooked and whether OK is enabled.
             /// </summary>
             private bool _allowEmpty;
             #endregion
