@@ -445,7 +445,7 @@ namespace TalroVel
         }
         /// <summary>
         /// Matches "/key:value" or "-key:value", case-insensitive, and returns the trimmed value in
-        /// lower case. It returns empty when the option is absent. When the option is present with
+        /// lower case, except the password, which keeps its case. It returns empty when the option is absent. When the option is present with
         /// an empty value, it shows msg and throws, so Main's generic handler logs the error.
         /// </summary>
         private static string GetCommandlineString(string[] args, string key, string msg)
@@ -463,7 +463,7 @@ namespace TalroVel
                     string[] sz = args[i].Split(new[] { ':' }, 2);
                     if (sz.Length == 2 && sz[1].Trim().Length > 0)
                     {
-                        return sz[1].Trim().ToLowerInvariant();
+                        return key == ConstData.Param_Password ? sz[1].Trim() : sz[1].Trim().ToLowerInvariant();
                     }
                     MsgBox.Error(Vars.Lang.GetString(msg));
                     Vars.Log.Append("isParam " + key + ": " + Vars.Lang.GetString(msg));
