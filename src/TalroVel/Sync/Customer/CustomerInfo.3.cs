@@ -213,7 +213,7 @@ namespace TalroVel.Sync.Customer
                         {
                             UserProtectedFiles.Add(lower);
                         }
-                        else if (flag2 && UserProtectedFolders.Contains(lower) == false)
+                        else if (flag2 && UserProtectedFolders.Contains(IOHelper.CorrectPath(lower, true)) == false)
                         {
                             // Folder entries get a trailing separator from CorrectPath, so later
                             // prefix matches against them only hit whole folder names.
