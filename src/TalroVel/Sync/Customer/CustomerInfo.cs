@@ -201,7 +201,7 @@ namespace TalroVel.Sync.Customer
         // Runs after the optional settings-file override, so the suffix check applies to whichever
         // customer name won.
         if (this.Customer.ToLowerInvariant().EndsWith(h.dh.cxt()))
-          this.Customer = this.FTP_Master_User.Substring(0, this.FTP_Master_User.Length - 5);
+          this.Customer = this.Customer.Substring(0, this.Customer.Length - h.dh.cxt().Length);
         // Falls back to the settings file name when no customer name is available, so LeagueName
         // is never empty after a successful read.
         this.LeagueName = this.Customer.Length > 0 ? this.Customer : this.IniName;
