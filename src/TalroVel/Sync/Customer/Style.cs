@@ -158,7 +158,7 @@ namespace TalroVel.Sync.Customer
                     Size s = i.Size;
                     // The image is scaled to exactly ClientSize, so a skin of a different shape is
                     // stretched rather than letterboxed.
-                    if (!Vars.frmSync.ClientSize.Equals(s)) { i = resizeImage(i, Vars.frmSync.ClientSize); }
+                    if (!Vars.frmSync.ClientSize.Equals(s)) { Image r = resizeImage(i, Vars.frmSync.ClientSize); if (!ReferenceEquals(r, i)) { i.Dispose(); } i = r; }
                     Vars.frmSync.BackgroundImage = i;
                     Vars.Log.Append(LUI.Log_Txt_SkinLoaded + _skinFileName + LUI.Log_Txt_SkinReady);
                 }
@@ -396,7 +396,7 @@ namespace TalroVel.Sync.Customer
             Regex regEx = new Regex("^[#,a-zA-Z0-9]*$");
             if (!regEx.IsMatch(sColor.Trim())) { return false; }
             Color c; 
-            try { if (sColor.StartsWith("#")) { c = ColorTranslator.FromHtml(sColor); } else { c = Color.FromName(sColor); } }
+            try { if (sColor.StartsWith("#")) { c = ColorTranslator.FromHtml(sColor); } else { c = Color.FromName(sColor); if (!c.IsKnownColor) { return false; } } }
             catch { return false; }
             return true;
         }
