@@ -53,6 +53,7 @@ namespace TalroVel.Sync.External
 
             // Resets first, so fields from an earlier parse or run never carry over. This also
             // sets ProcessInfo to null.
+            if (ProcessInfo != null) { ProcessInfo.Dispose(); }
             Init();
             string[] fromArray = fromIni.Split(new char[] { '|' });
             if (fromArray.Length != 8)
@@ -158,6 +159,7 @@ namespace TalroVel.Sync.External
                 return;
             }
 
+            if (ProcessInfo != null) { ProcessInfo.Dispose(); }
             ProcessInfo = new Process();
             ProcessInfo.StartInfo.FileName = FullFilename;
             ProcessInfo.StartInfo.Arguments = Arguments;
@@ -174,11 +176,15 @@ namespace TalroVel.Sync.External
                 else
                 {
                     Vars.Log.Append(string.Format("Couldn't execute '{0}' with '{1}'.", FullFilename, Arguments));
+                    ProcessInfo.Dispose();
+                    ProcessInfo = null;
                 }
             }
             catch (Exception ex)
             {
                 Vars.Log.AppendError(string.Format("Couldn't execute '{0}' with '{1}'.", FullFilename, Arguments), ex.Message);
+                ProcessInfo.Dispose();
+                ProcessInfo = null;
             }
 
             Vars.Log.Append("%EXT.Run SUCCESS.");
@@ -214,8 +220,8 @@ namespace TalroVel.Sync.External
 
             if (ProcessInfo != null)
             {
-                // HasExited needs a process that actually started. If Start failed after
-                // ProcessInfo was assigned, this property throws.
+                // HasExited needs a process that actually started. Run clears ProcessInfo when
+                // Start fails, so only a started process reaches this property.
                 if (ProcessInfo.HasExited)
                 {
                     return string.Format("{0} ({1}, {2})", Name, autoTypeName.Trim(), Vars.Lang.GetString("extprognotrunning"));
