@@ -394,6 +394,7 @@ namespace TalroVel.Sync.Files
             Vars.frmSync.progressTotal.Value = 0;
             Vars.frmSync.progressTotal.Maximum = 100;
             Vars.Log.Append(h.dh.coi());
+            flag = true;
             return flag;
         }
 
@@ -1348,6 +1349,7 @@ namespace TalroVel.Sync.Files
             catch (Exception ex)
             {
                 Vars.Log.Append(h.dh.crz() + ex.Message + Helper.GetStackTrace(ex));
+                Vars.IsErrorStopped = true;
             }
             finally
             {
@@ -1985,6 +1987,7 @@ namespace TalroVel.Sync.Files
             }
             catch (Exception ex) {
                 Vars.Log.Append(h.dh.ctq() + text + h.dh.ctr() + ex.Message);
+                Vars.FinishedWithErrors = true;
             }
             finally
             {
@@ -2286,7 +2289,7 @@ namespace TalroVel.Sync.Files
                             return 0;
                         }
                         string item = IOHelper.CorrectPath(file.Folder, true).ToLowerInvariant();
-                        string text2 = file.FileName.ToLowerInvariant();
+                        string text2 = file.Name.ToLowerInvariant();
                         string relativePath = Vars.gInfo.GetRelativePath(file.Folder);
                         // A file is deleted only if it exists, lies below the base, is not
                         // undeletable, is not kept by another series, is not a secured game file,
