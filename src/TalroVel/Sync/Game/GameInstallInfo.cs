@@ -33,6 +33,9 @@ namespace TalroVel.Sync.Game
             if (s.Length != 5) {
                 Vars.Log.Append($@"Error - Wrong line argument count:  {s.Length.ToString()}");
                 Vars.Log.Append(Vars.GetLogInfoEnd() + MethodBase.GetCurrentMethod().Name);
+                if (s.Length < 4) {
+                    return null;
+                }
             }
 
             var r = new GameInstallInfo {
@@ -43,7 +46,7 @@ namespace TalroVel.Sync.Game
             };
 
             r.GameInfo = GameInfo.CreateFromBaseFolder(r.BaseFolder, string.Empty, false);
-            r.Enabled = r.GameInfo.GameFound;
+            r.Enabled = r.Enabled && r.GameInfo.GameFound;
             Vars.Log.Append(Vars.GetLogInfoEnd() + MethodBase.GetCurrentMethod().Name);
 
             return r;
