@@ -33,7 +33,7 @@ namespace TalroVel.Sync.Net
 
 		public void Download(int ThreadNr)
 		{
-			Vars.Log.Append(_threadNr + N(222));
+			Vars.Log.Append(ThreadNr + N(222));
 			_lastError = "";
 			_isRunning = true;
 			_isStopping = false;
@@ -43,6 +43,7 @@ namespace TalroVel.Sync.Net
 			_threadNr = ThreadNr;
 			_isSuccess = false;
 			ProcessDownloadResult result = ProcessDownloadResult.OK;
+			bool bQueueEmpty = false;
 
 
 			try
@@ -58,7 +59,10 @@ namespace TalroVel.Sync.Net
 					lock (AsyncBase._locker)
 					{
 						if ((_fileObject = GetNextItem(false)) == null)
+						{
+							bQueueEmpty = true;
 							return;
+						}
 					}
 
 					if (Helper.CheckAbort(_className + N(225)))
@@ -140,7 +144,10 @@ namespace TalroVel.Sync.Net
 									// on the shared queue with ForceUncompressed set, so the next
 									// attempt takes the normal file.
 									_fileObject.ForceUncompressed = true;
-									_fileQueue.Enqueue(_fileObject);
+									lock (AsyncBase._locker)
+									{
+										_fileQueue.Enqueue(_fileObject);
+									}
 									continue;
 								default:
 									if (Helper.CheckAbort(_className + N(229)))
@@ -156,10 +163,12 @@ namespace TalroVel.Sync.Net
 									{
 										case ProcessDownloadResult.RetryNormal:
 											_fileObject.ForceUncompressed = true;
-											_fileQueue.Enqueue(_fileObject);
+											lock (AsyncBase._locker) { _fileQueue.Enqueue(_fileObject); }
 											continue;
 										case ProcessDownloadResult.Next:
 											continue;
+										case ProcessDownloadResult.Error:
+											return;
 									}
 
 									// Update transfer statistics
@@ -185,12 +194,12 @@ namespace TalroVel.Sync.Net
 								case TYPE_ERROR.Next:
 									continue;
 								case TYPE_ERROR.Retry:
-									_fileQueue.Enqueue(_fileObject);
+									lock (AsyncBase._locker) { _fileQueue.Enqueue(_fileObject); }
 									continue;
 								case TYPE_ERROR.Uncompressed:
 									err = TYPE_ERROR.None;
 									_fileObject.ForceUncompressed = true;
-									_fileQueue.Enqueue(_fileObject);
+									lock (AsyncBase._locker) { _fileQueue.Enqueue(_fileObject); }
 									continue;
 							}
 						}
@@ -232,7 +241,7 @@ namespace TalroVel.Sync.Net
 						if (_errType == TYPE_ERROR.Uncompressed)
 						{
 							_fileObject.ForceUncompressed = true;
-							_fileQueue.Enqueue(_fileObject);
+							lock (AsyncBase._locker) { _fileQueue.Enqueue(_fileObject); }
 						}
 						else if (_errType != TYPE_ERROR.Next)
 						{
@@ -266,9 +275,8 @@ namespace TalroVel.Sync.Net
 				// Cleanup remaining local files
 				CleanupLocalFiles(true);
 
-				// _isSuccess is set on every exit, including errors; it only means the worker
-				// finished, and _lastError carries the failure.
-				_isSuccess = true;
+				// Only a worker that emptied the queue succeeded; _lastError carries a failure.
+				_isSuccess = bQueueEmpty;
 				_isRunning = false;
 				Vars.Log.Append(_threadNr + N(240));
 			}
