@@ -78,6 +78,7 @@ namespace TalroVel.Sync.Net
             _threadNr = ThreadNr;
             _isSuccess = false;
             ProcessDownloadResult processDownloadResult = ProcessDownloadResult.OK;
+            bool bQueueEmpty = false;
             try
             {
                 while (true)
@@ -90,7 +91,7 @@ namespace TalroVel.Sync.Net
                     // null means nothing is left and leaves the loop.
                     lock (_locker)
                     {
-                        if ((_fileObject = GetNextItem(false)) == null) { break; }
+                        if ((_fileObject = GetNextItem(false)) == null) { bQueueEmpty = true; break; }
                     }
 
                     _step = h.dh.dta();
@@ -170,7 +171,7 @@ namespace TalroVel.Sync.Net
                             case ProcessDownloadResult.RetryNormal:
                                 {
                                     _fileObject.ForceUncompressed = true;
-                                    _fileQueue.Enqueue(_fileObject);
+                                    lock (_locker) { _fileQueue.Enqueue(_fileObject); }
                                 }
                                 continue;
                             default:
@@ -196,7 +197,7 @@ namespace TalroVel.Sync.Net
                             case ProcessDownloadResult.RetryNormal:
                                 {
                                     _fileObject.ForceUncompressed = true;
-                                    _fileQueue.Enqueue(_fileObject);
+                                    lock (_locker) { _fileQueue.Enqueue(_fileObject); }
                                 }
                                 continue;
                             case ProcessDownloadResult.Next: 
@@ -229,14 +230,14 @@ namespace TalroVel.Sync.Net
                                 { continue; }
                             case TYPE_ERROR.Retry:
                                 {
-                                    _fileQueue.Enqueue(_fileObject);
+                                    lock (_locker) { _fileQueue.Enqueue(_fileObject); }
                                 }
                                 continue;
                             case TYPE_ERROR.Uncompressed:
                                 {
                                     _errType = TYPE_ERROR.None;
                                     _fileObject.ForceUncompressed = true;
-                                    _fileQueue.Enqueue(_fileObject);
+                                    lock (_locker) { _fileQueue.Enqueue(_fileObject); }
                                 }
                                 continue;
                             default:
@@ -281,7 +282,7 @@ namespace TalroVel.Sync.Net
                     if (_errType == TYPE_ERROR.Uncompressed)
                     {
                         _fileObject.ForceUncompressed = true;
-                        _fileQueue.Enqueue(_fileObject);
+                        lock (_locker) { _fileQueue.Enqueue(_fileObject); }
                     }
                     else if (_errType != TYPE_ERROR.Next)
                     {
@@ -314,7 +315,7 @@ namespace TalroVel.Sync.Net
                 }
 
                 CleanupLocalFiles(true);
-                _isSuccess = true;
+                _isSuccess = bQueueEmpty;
                 _isRunning = false;
                 Vars.Log.Append(string.Format(h.dh.dul(), _className, MethodBase.GetCurrentMethod().Name, ThreadNr));
             }
