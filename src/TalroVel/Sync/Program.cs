@@ -215,7 +215,7 @@ namespace TalroVel.Sync {
                 if (arg.StartsWith(prefixedKey, StringComparison.OrdinalIgnoreCase) || arg.StartsWith(altPrefixedKey, StringComparison.OrdinalIgnoreCase)) {
                     string[] parts = args[i].Split(new char[] { ':' }, 2);
                     if (parts.Length == 2 && parts[1].Trim().Length > 0) {
-                        return parts[1].Trim().ToLowerInvariant();
+                        return key == EncodedText.ArgPassword() ? parts[1].Trim() : parts[1].Trim().ToLowerInvariant();
                     }
                     MsgBox.Stop(Vars.Lang.GetString(msg));
                     throw new Exception(EncodedText.CommandlineMissingValue() + key);
