@@ -36,8 +36,8 @@ namespace TalroVel.Sync.Utils
 
         public DebugLog(bool Debug)
         {
-            _Enabled = Debug;
-            if (_Enabled)
+            _Enabled = false;
+            if (Debug)
                 StartDebug();
         }
 
