@@ -39,7 +39,8 @@ namespace TalroVel.Sync.Utils
 
             label.Text = promptText;
             label.TextAlign = ContentAlignment.TopLeft;
-            label.Font = new Font(label.Font.FontFamily, 9);
+            Font labelFont = new Font(label.Font.FontFamily, 9);
+            label.Font = labelFont;
             label.Left = label.Top = 10;
             label.MaximumSize = new Size(maxLabelWidth - 40, 0);
             label.AutoSize = true;
@@ -222,6 +223,13 @@ namespace TalroVel.Sync.Utils
             textBoxValue = textBoxValue == null ? string.Empty : textBox.Text.Trim();
             // Without a check box the flag is always returned as false.
             checkBoxValue = !string.IsNullOrEmpty(checkBoxText) ? checkBox.Checked : false;
+
+            toolTip.Dispose();
+            form.Dispose();
+            textBox.Dispose();
+            checkBox.Dispose();
+            button_3.Dispose();
+            labelFont.Dispose();
 
             return dialogResult;
         }
