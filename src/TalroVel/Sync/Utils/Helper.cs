@@ -127,9 +127,8 @@ namespace TalroVel.Sync.Utils
          */
         public static string FormatTime(DateTime date)
         {
-            // The "u" format is the universal sortable pattern, such as "yyyy-MM-dd HH:mm:ssZ", so
-            // it prints the date as well and the culture does not change it.
-            return date.ToString("u", Vars.Lang.CurrentCulture);
+            // The "T" format is the culture's long time pattern, so only the time is printed.
+            return date.ToString("T", Vars.Lang.CurrentCulture);
         }
 
         /** 
@@ -140,7 +139,7 @@ namespace TalroVel.Sync.Utils
          */
         public static string FormatDateTime(DateTime date)
         {
-            return date.ToString("d", Vars.Lang.CurrentCulture) + " " + date.ToString("u", Vars.Lang.CurrentCulture);
+            return date.ToString("d", Vars.Lang.CurrentCulture) + " " + date.ToString("T", Vars.Lang.CurrentCulture);
         }
 
         /** 
@@ -1155,12 +1154,14 @@ namespace TalroVel.Sync.Utils
 
             try
             {
-                Process helpProcess = new Process();
-                // HelpUrl is started as a process, so the system's default handler opens it.
-                // Failures are logged and not rethrown.
-                helpProcess.StartInfo.FileName = Vars.HelpUrl;
-                helpProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-                helpProcess.Start();
+                using (Process helpProcess = new Process())
+                {
+                    // HelpUrl is started as a process, so the system's default handler opens it.
+                    // Failures are logged and not rethrown.
+                    helpProcess.StartInfo.FileName = Vars.HelpUrl;
+                    helpProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                    helpProcess.Start();
+                }
             }
             catch (Exception ex)
             {
