@@ -377,7 +377,7 @@ namespace TalroVel.Sync.Utils
         public void Write(string Section, string Key, DateTime Value)
         {
             // This format has to stay in step with the one parsed by ReadDateTime.
-            Write(Section, Key, Value.ToString("yyyy|MM|dd HH:mm:ss.fff"));
+            Write(Section, Key, Value.ToString("yyyy|MM|dd HH:mm:ss.fff", CultureInfo.InvariantCulture));
         }
         /// <summary>
         /// Write an integer
@@ -523,9 +523,11 @@ namespace TalroVel.Sync.Utils
             try
             {
                 // If this fails, IsDirty stays true so a later Save tries again.
-                System.IO.StreamWriter sw = new System.IO.StreamWriter(_Filename, false);
-                sw.Write(txt);
-                sw.Close();
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(_Filename, false))
+                {
+                    sw.Write(txt);
+                    sw.Close();
+                }
                 IsDirty = false;
                 return true;
             }
