@@ -123,7 +123,7 @@ namespace TalroVel.Sync
 			Vars.VerifySync = Settings.Get(Vars.SettingCategory.General, Vars.SettingName.General_VerifySync);
 			Vars.Log.Append("TalroVel.ReadIni(): MY.SETTINGS VerifySync = " + (Vars.VerifySync ? Vars.STR_YES : Vars.STR_NO));
 
-			Helper.WriteLog(string.Format("talrovel_using_ini_file", ini.Filename));
+			Helper.WriteLog(Vars.Lang.GetString("talrovel_using_ini_file", ini.Filename));
 			Vars.frmSync.Text = Vars.AppCaption + " - " + Vars.gInfo.Title + " - " + Vars.CurrentCustomer.LeagueName;
 
 			if (!Vars.IsStartup)
@@ -216,7 +216,7 @@ namespace TalroVel.Sync
 			}
 			else
 			{
-				lblServer.Text = "talrovel_update_serieslist_from_server";
+				lblServer.Text = Vars.Lang.GetString("talrovel_update_serieslist_from_server");
 			}
 
 			lblDelete.Text = Vars.Lang.GetString("talrovel_delete_option_is_state", Delete ? Vars.Lang.GetString("general_use_on") : Vars.Lang.GetString("general_use_off"));
