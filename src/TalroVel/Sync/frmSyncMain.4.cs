@@ -46,7 +46,7 @@ namespace TalroVel.Sync
             customer.Ini.Save();
 
             // enable/disable sync button if needed
-            btnOK.Enabled = (lstSeries.CheckedItems.Count > 0) | blnSelect;
+            btnOK.Enabled = (lstSeries.CheckedItems.Count - (e.CurrentValue == CheckState.Checked ? 1 : 0) > 0) | blnSelect;
 
             InfoBox();
         }
@@ -82,6 +82,10 @@ namespace TalroVel.Sync
                     FillSeriesBox(false);
                 }
 
+                var customer = getSelectedCustomer();
+                if (customer == null)
+                    return;
+
                 Vars.Log.Append(Args.PROFILESCLONED);
 
                 btnCancel.Focus();
@@ -102,10 +106,6 @@ namespace TalroVel.Sync
                 ResetProgress();
 
                 lblTotal.Text = Vars.Lang.GetString(LanguageItems.Important_Message_Preparing);
-
-                var customer = getSelectedCustomer();
-                if (customer == null)
-                    return;
 
                 bool syncByExternal = mnuContextExternalSync.Checked;
 
@@ -564,10 +564,7 @@ namespace TalroVel.Sync
 
             Vars.Lang.SwitchLanguage(sLang);
 
-            if (Vars.Lang.Language != Args.EnglishShort)
-            {
-                Settings.Set(Args.Language, Vars.Lang.Language);
-            }
+            Settings.Set(Args.Language, Vars.Lang.Language);
 
             mnuLang_SetImage();
             mnuLang_SetSelected();
