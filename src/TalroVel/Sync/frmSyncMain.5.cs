@@ -478,7 +478,7 @@ namespace TalroVel.Sync
 				btnStartGame.Text = Vars.Lang.GetString("TalroVel.Sync.btnStartGame.Text.1", new object[1] { Vars.gInfo.Title });
 				if (Vars.UseDediFilter && Vars.gInfo.DediCanBeStarted)
 				{
-					btnStartGame.Text += "TalroVel.Sync.text12";
+					btnStartGame.Text += Vars.Lang.GetString("TalroVel.Sync.text12", new object[0]);
 				}
 			}
 			Helper.SetToolTip(tt, btnStartGame, btnStartGame.Text);
@@ -774,7 +774,7 @@ namespace TalroVel.Sync
 			Syncer syncer = new Syncer(Vars.CurrentCustomer);
 			List<string> protectedFiles = syncer.GetProtectedFiles();
 			// Protected paths are shown one per line after the heading.
-			string text = "TalroVel.Sync.ProtectedFilesPath.empty";
+			string text = Vars.Lang.GetString("TalroVel.Sync.ProtectedFilesPath.empty", new object[0]);
 			if (protectedFiles.Count > 0)
 			{
 				text = string.Join("\r\n", protectedFiles.ToArray());
