@@ -270,7 +270,7 @@ public partial class frmSyncMain : Form
 		InitializeComponent();
 		Application.DoEvents();
 		FormHelper.Info_SetMessage(Vars.Lang.GetString("State_Loading", Array.Empty<object>()));
-		TimeSpan timeSpan = DateTime.Now - DateTime.UtcNow;
+		TimeSpan timeSpan = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now);
 		Vars.dTimezone = timeSpan.Hours;
 		bool flag = DateTime.Now.IsDaylightSavingTime();
 		Vars.Log.Append("Timezone difference: " + ((Vars.dTimezone >= 0.0) ? "+" : "") + Vars.dTimezone + " - Daylight Saving Time: " + flag);
@@ -501,7 +501,7 @@ public partial class frmSyncMain : Form
 		mnuConnectionFTP.Checked = (!Vars.UseHTTP && !Vars.FTP_Active);
 		mnuConnectionFTPActive.Checked = (!Vars.UseHTTP && Vars.FTP_Active);
 		mnuConnectionHTTP.Checked = Vars.UseHTTP;
-		Vars.NumThreads = Math.Max(Vars.UseHTTP ? Vars.HttpMaxThreads : Vars.FtpMaxThreads, Settings.Get(Settings.Option.File_Threads));
+		Vars.NumThreads = Math.Min(Vars.UseHTTP ? Vars.HttpMaxThreads : Vars.FtpMaxThreads, Settings.Get(Settings.Option.File_Threads));
 		InitProgressBars();
 		InitDownloadMenu();
 		Vars.ForceChecksums = Settings.Get(Settings.Option.File_ForceChecksums);
