@@ -229,10 +229,9 @@ namespace TalroVel
 			var percAll = 0;
 			for (var idx = 1; idx <= Sync.Vars.NumThreads; idx++)
 			{
-				// Slots 1 to NumThreads are read, and slot 0 is never read. The Count check only
-				// guards the lower bound, so a size list with Count equal to idx is still indexed
-				// at idx.
-				if ((Sync.Vars.listAsyncFilesize.Count >= idx) && (Sync.Vars.listAsyncFilesize[idx] > 0))
+				// Slots 1 to NumThreads are read, and slot 0 is never read. The Count check keeps
+				// idx inside the size list.
+				if ((Sync.Vars.listAsyncFilesize.Count > idx) && (Sync.Vars.listAsyncFilesize[idx] > 0))
 				{
 					transfAsync += Sync.Vars.listAsyncFilesizeTransferred[idx];
 					// Integer percent of one thread's file. E.g. 3,000 of 12,000 bytes gives
@@ -360,7 +359,7 @@ namespace TalroVel
 		
 		private void CalcStats(long l_Transferred, long l_TotalBytes)
 		{
-			var currentticks = Sync.Vars.StartTime.ElapsedTicks;
+			var currentticks = Sync.Vars.StartTime.Elapsed.Ticks;
 			var diff = DateTime.Now - Sync.Vars.SpeedTimer;
 			// Speed is sampled at most every 500 ms. The rate is KB (bytes / 1024) per elapsed
 			// second, and the shown value is the mean of the samples kept in _FiFoSpeed.
@@ -413,9 +412,8 @@ namespace TalroVel
 				lblSizeRemaining.Text = Sync.Utils.Helper.FormatFilesize(tmpInt64);
 				lblSizeRemaining.Update();
 				
-				// Stopwatch ticks are scaled by 10,000, giving bytes per TimeSpan tick times 10^4
-				// per Stopwatch tick. This is only bytes per 100 ns when the Stopwatch frequency
-				// is 10 MHz.
+				// Elapsed time is taken in TimeSpan ticks (100 ns each), so this is bytes per
+				// TimeSpan tick scaled by 10,000.
 				var speedcmp = l_Transferred * 10000L / currentticks; // in ticks!
 				if (Sync.Vars.UseCompression && Sync.Vars.TransUnzip > 0)
 				{
