@@ -87,11 +87,10 @@ namespace TalroVel
             // An empty or blank BaseFolder keeps the master server address built just above; only
             // a non-blank value replaces it.
             if (ini.ReadString("FTP", "BaseFolder").ToString().Trim().Length > 0) {
-                // The folder is lowercased, and backslashes become slashes, so "Example\Sync" is
-                // handled as "example/sync".
-                Vars.WebSync_Base = ini.ReadString("FTP", "BaseFolder").ToString().Trim().ToLowerInvariant();
+                // Backslashes become slashes, so "Example\Sync" is handled as "Example/Sync".
+                Vars.WebSync_Base = ini.ReadString("FTP", "BaseFolder").ToString().Trim();
                 Vars.WebSync_Base = Vars.WebSync_Base.Replace('\\', '/');
-                if (!Vars.WebSync_Base.StartsWith("http://") && !Vars.WebSync_Base.StartsWith("https://")) {
+                if (!Vars.WebSync_Base.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !Vars.WebSync_Base.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) {
                     Vars.WebSync_Base = "http://" + Vars.WebSync_Base;
                 }
 
@@ -133,7 +132,7 @@ namespace TalroVel
             Vars.VerifySync = Settings.Get(Vars.Const_Settings_VerifySync);
             Vars.Log.Append("ReadIni(): Set VerifySync=" + (Vars.VerifySync ? "True" : "False"));
 
-            Helper.WriteLog(String.Format("logmsg_ini_successfully_read", ini.Filename));
+            Helper.WriteLog(Vars.Lang.GetString("logmsg_ini_successfully_read", ini.Filename));
 
             // The caption needs CurrentCustomer to be set by this point.
             Vars.frmSync.Text = Vars.AppCaption + " " + Vars.gInfo.Title + " " + Vars.CurrentCustomer.LeagueName;
@@ -226,7 +225,7 @@ namespace TalroVel
                 ci = Vars.CurrentCustomer;
             }
 
-            lblServer.Text = "label_server";
+            lblServer.Text = Vars.Lang.GetString("label_server");
             if (ci != null) {
                 // Without any customer, the delete label shows Enabled because showMsg starts
                 // true.
@@ -254,8 +253,8 @@ namespace TalroVel
             lblUseDediFilter.Text = Vars.Const_Empty;
             if (Vars.gInfo.DediCanBeStarted)
             {
-                lblUseDediFilter.Text = "label_dedi_filter" +
-                    (Vars.UseDediFilter ? Vars.Lang.GetString("Enabled") : Vars.Lang.GetString("Disabled"));
+                lblUseDediFilter.Text = Vars.Lang.GetString("label_dedi_filter",
+                    Vars.UseDediFilter ? Vars.Lang.GetString("Enabled") : Vars.Lang.GetString("Disabled"));
             }
 
             // Read Only Files
@@ -433,17 +432,28 @@ namespace TalroVel
                 item.ToolTipText = Vars.Lang.GetString("ToolTipContentHasBeenUpdated") + Environment.NewLine + item.ToolTipText;
                 // The marker font is bold, and also italic when a filter is active, matching the
                 // italic style of filtered items below.
-                Font newFont = new Font(item.Font.FontFamily, item.Font.SizeInPoints,
+                item.Font = GetSeriesItemFont(item.Font,
                     Vars.SeriesFilter.Length > 0 ? FontStyle.Bold | FontStyle.Italic : FontStyle.Bold);
-                item.Font = newFont;
             }
             else // Italic if filtered
             {
                 if (Vars.SeriesFilter.Length > 0) {
-                    Font newFont = new Font(item.Font.FontFamily, item.Font.SizeInPoints, FontStyle.Italic); 
-                    item.Font = newFont;
+                    item.Font = GetSeriesItemFont(item.Font, FontStyle.Italic);
                 }
             }
+        }
+
+        private readonly Dictionary<FontStyle, Font> seriesItemFonts = new Dictionary<FontStyle, Font>();
+
+        private Font GetSeriesItemFont(Font baseFont, FontStyle style)
+        {
+            Font font;
+            if (!seriesItemFonts.TryGetValue(style, out font))
+            {
+                font = new Font(baseFont.FontFamily, baseFont.SizeInPoints, style);
+                seriesItemFonts[style] = font;
+            }
+            return font;
         }
         #endregion
 
