@@ -108,10 +108,10 @@ namespace TalroVel
             selected_customer.Ini.Write("Series" + series_id.ToString(), Resources.sDownload, status);
             selected_customer.Ini.Write("Series" + series_id.ToString(), "Name", selected_customer.Series[series_id].Name);
             selected_customer.Ini.Save();
-            // CheckedItems does not yet include the item being changed while ItemCheck runs, so
-            // the new state is ORed in; otherwise checking the first series would leave OK
-            // disabled.
-            btnOK.Enabled = (lstSeries.CheckedItems.Count > 0) | selected;
+            // CheckedItems still shows the old state while ItemCheck runs, so the item's current
+            // check is taken out and the new state is ORed in; otherwise checking the first series
+            // would leave OK disabled.
+            btnOK.Enabled = (lstSeries.CheckedItems.Count - (e.CurrentValue == CheckState.Checked ? 1 : 0) > 0) | selected;
         }
 
         private void btnOK_Click(object sender, EventArgs e)
@@ -161,6 +161,10 @@ namespace TalroVel
                     FillSeriesBox();
                 }
 
+                // Returning here happens before the buttons are disabled, so the form stays usable.
+                var selectedCustomer = GetSelectedCustomer();
+                if (selectedCustomer is null)
+                    return;
                 // Clear Download Button
                 btnCancel.Focus();
                 btnOK.Text = Vars.Lang.GetString("M_Sync_Cancel_Button");
@@ -172,11 +176,6 @@ namespace TalroVel
                 ResetStats();
                 ResetProgress();
                 lblTotal.Text = Vars.Lang.GetString("M_Sync_Start_Sync_Msg");
-                // Returning here skips the clean-up at the end, leaving IsRunning set and the
-                // buttons disabled.
-                var selectedCustomer = GetSelectedCustomer();
-                if (selectedCustomer is null)
-                    return;
                 bool callExternal = mnuContextExternalSync.Checked;
                 if (callExternal)
                 {
@@ -588,13 +587,15 @@ namespace TalroVel
                     {
                         switch (what ?? "")
                         {
-                            // This case does not return the index it reads, so it falls through to
-                            // the empty string, and it throws when nothing is selected.
+                            // This case returns the selected index, or the empty string when
+                            // nothing is selected.
                             case "lastitem":
                                 {
+                                    if (lstLog.SelectedIndices.Count == 0)
+                                        break;
                                     // only 1 item can be selected
                                     string ri = lstLog.SelectedIndices[0].ToString();
-                                    break;
+                                    return ri;
                                 }
                             case "count":
                                 {
