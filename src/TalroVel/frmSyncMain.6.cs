@@ -667,12 +667,15 @@ public partial class frmSyncMain : Form
                     Syncer syncer = new Syncer(customerInfo);
                     syncer.DeleteSeries();
                     // The customer registry file is saved only after DeleteSeries returns; an
-                    // exception skips the save and is swallowed, though progress is still reset.
+                    // exception skips the save and is logged, and progress is still reset.
                     CReg[customerInfo.CustomerId].SaveFile();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Append(ex.ToString());
+                Sync.Utils.Helper.WriteLog(ex.Message);
+                MsgBox.Error(ex.Message);
             }
             finally
             {
@@ -729,7 +732,7 @@ public partial class frmSyncMain : Form
         // name is stored under the same key as a checked server's.
         if (gameContextTag.Type == dh.alf())
         {
-            if (!gameContextTag.ToString().Equals(dh.aoa()))
+            if (flag && !gameContextTag.ToString().Equals(dh.aoa()))
             {
                 btnStartGame_SetCaption(toolStripMenuItem.Text);
             }
