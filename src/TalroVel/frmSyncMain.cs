@@ -175,7 +175,7 @@ public partial class frmSyncMain : Form
 
         // Local offset from UTC in whole hours; TimeSpan.Hours drops minutes, so a +5:30 zone
         // yields 5.
-        TimeSpan zone1 = DateTime.Now - DateTime.UtcNow;
+        TimeSpan zone1 = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now);
         Vars.dTimezone = zone1.Hours;
         bool bDST = DateTime.Now.IsDaylightSavingTime();
 
