@@ -22,7 +22,7 @@ internal class GameInfo
 
     private bool _isRFactor1Compatible;
     private bool _appIdFileExisted;
-    private readonly bool _dediAppIdFileExisted;
+    private readonly bool _dediAppIdFileExisted = true;
 
     #endregion
 
@@ -224,8 +224,8 @@ internal class GameInfo
             this.RemoveAppIdFile();
         }
 
-        // _dediAppIdFileExisted is never assigned, so it is always false. Removal of the
-        // dedicated-server app id file therefore depends only on DediCanBeStarted.
+        // No dedicated-server app id file is created, so _dediAppIdFileExisted stays true and
+        // none is removed.
         if (!this._dediAppIdFileExisted && this.DediCanBeStarted)
         {
             // The directory name of DediFullname is passed as a subfolder. RemoveAppIdFile
@@ -411,9 +411,11 @@ internal class GameInfo
             }
 
             p.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-            p.Start();
-            // A positive process id is taken as success. Reading Id can throw when no new process
-            // was started, and that case falls into the catch below.
+            // A link the shell handed to a running program counts as started. Otherwise a positive
+            // process id is taken as success; reading Id throws when no new process was started,
+            // and that case falls into the catch below.
+            if (!p.Start() && this.IsLink(execute))
+                return true;
             return p.Id > 0;
         }
         catch (Exception e)
@@ -980,7 +982,7 @@ internal class GameInfo
         this.SteamDediAppId = h.dh.zj();
         // _isRFactor1Compatible must be cleared here, or an earlier detection would make
         // SetupISIGames treat the next game as ISI-based.
-        this._appIdFileExisted = false;
+        this._appIdFileExisted = true;
         this._isRFactor1Compatible = false;
         this.Profiles.Clear();
         this.Options.Clear();
@@ -1666,9 +1668,9 @@ internal class GameInfo
                     var path = File.ReadAllLines(Path.Combine(this.BaseFolder, h.dh.ckh()));
                     if (path.Length > 0)
                     {
-                        // The first line must be in key=value form. A line without '=' throws
-                        // IndexOutOfRangeException, and nothing here catches it.
-                        steamInstallationPath = path[0].Split('=')[1];
+                        // The first line must be in key=value form. A line without '=' gives an
+                        // empty path, which the check below rejects.
+                        steamInstallationPath = path[0].IndexOf('=') >= 0 ? path[0].Split('=')[1] : h.dh.zj();
 
                         if (string.IsNullOrEmpty(steamInstallationPath))
                             steamInstallationPath = h.dh.zj();
@@ -1711,7 +1713,7 @@ internal class GameInfo
                     var path = File.ReadAllLines(Path.Combine(this.CustomSkinsDir, h.dh.cko()));
                     if (path.Length > 0)
                     {
-                        var gtrEvoCustomSkinDir = path[0].Split('=')[1].ToLowerInvariant().Trim();
+                        var gtrEvoCustomSkinDir = path[0].IndexOf('=') >= 0 ? path[0].Split('=')[1].ToLowerInvariant().Trim() : h.dh.zj();
                         Vars.Log.Append($"{h.dh.ckp()}{gtrEvoCustomSkinDir}");
                         if (gtrEvoCustomSkinDir.Length <= 3 || !IOHelper.DirExists(gtrEvoCustomSkinDir))
                         {
