@@ -88,7 +88,7 @@ namespace TalroVel.Sync.Net
       {
         if (noResult == true)
         {
-          myHttpWebRequest.BeginGetResponse(ar => { try { myHttpWebRequest.EndGetResponse(ar).Close(); } catch (WebException) { } }, null);
+          myHttpWebRequest.BeginGetResponse(ar => { try { myHttpWebRequest.EndGetResponse(ar).Close(); } catch (WebException ex) { if (ex.Response != null) ex.Response.Close(); } }, null);
         }
         else
         {
@@ -112,6 +112,7 @@ namespace TalroVel.Sync.Net
         catch
         {
         }
+        if (ex.Response != null) ex.Response.Close();
 
         Vars.Log.Append("HTTP ERROR: " + GetMaskedUrl(myHttpWebRequest.RequestUri) + " (" + responseCode + ") - " + responseCodeDescription);
 
@@ -255,7 +256,18 @@ namespace TalroVel.Sync.Net
             }
 
             // Check if aborted by user
-            if (Utils.Helper.CheckAbort("websync") == true) return Vars.ABORT;
+            if (Utils.Helper.CheckAbort("websync") == true)
+            {
+              reader.Close();
+              myResponse.Close();
+              FormHelper.Sync_ProgressReset();
+              frmSync.lblTotalSize.Text = Vars.MSG_NONE;
+              frmSync.lblTransSpeed.Text = Vars.MSG_NONE;
+              frmSync.lblSizeRemaining.Text = Vars.MSG_NONE;
+              frmSync.lblSizeTransferred.Text = Vars.MSG_NONE;
+              frmSync.lblTimeRemaining.Text = Vars.MSG_NONE;
+              return Vars.ABORT;
+            }
           }
 
           sResponse = sb.ToString();
@@ -341,6 +353,10 @@ namespace TalroVel.Sync.Net
         {
           myResponse.Close();
         }
+        if (ex.Response != null)
+        {
+          ex.Response.Close();
+        }
         if (ex.Status == WebExceptionStatus.ProtocolError)
         {
           return "#" + ex.Message.Substring(ex.Message.IndexOf("(") + 1);
@@ -397,6 +413,8 @@ namespace TalroVel.Sync.Net
       long iResultLength = 0;
       FileStream streamResult = new FileStream(targetFilename, FileMode.Create);
 
+      try
+      {
       while (true)
       {
         Byte[] bytebuffer = new Byte[64 * 1024];
@@ -439,11 +457,21 @@ namespace TalroVel.Sync.Net
         if (Utils.Helper.CheckAbort("websync"))
         {
           streamResult.Close();
+          if (myStream != null) myStream.Close();
+          myResponse.Close();
           return Vars.ABORT;
         }
 
         if (iBytesRead <= 0)
           break;
+      }
+      }
+      catch
+      {
+        streamResult.Close();
+        if (myStream != null) myStream.Close();
+        myResponse.Close();
+        throw;
       }
 
       streamResult.Close();
