@@ -56,11 +56,12 @@ namespace TalroVel.Tests
         }
     }
 
-    public class FilesTests : IClassFixture<ProgramRun>
+    public class FilesTests : IClassFixture<ProgramRun>, IClassFixture<LeagueService>
     {
         private static readonly string[] GtCupFiles = { "GameData/Locations/Ring/track.txt", "GameData/Vehicles/GTCup/car_a.txt", "GameData/Vehicles/GTCup/car_b.txt" };
         private readonly ProgramRun _run;
-        public FilesTests(ProgramRun run) { _run = run; }
+        private readonly LeagueService _service;
+        public FilesTests(ProgramRun run, LeagueService service) { _run = run; _service = service; _service.Use(); }
 
         private string[] Args => new[] { "/noUpd", "/ini:" + _run.IniFile };
         private string Game(string file) => Path.Combine(_run.GameFolder, file);
@@ -123,6 +124,17 @@ namespace TalroVel.Tests
             });
         }
 
+        /// <summary>Deletes the first series from its context menu, the dialogs answered by answer.</summary>
+        private static void DeleteFirstSeries(frmSyncMain form, Action<Form> answer)
+        {
+            Rectangle box = form.lstSeries.Items[0].Bounds;
+            var click = new MouseEventArgs(MouseButtons.Right, 1, box.X + 5, box.Y + box.Height / 2, 0);
+            form.GetType().GetMethod("lstSeries_MouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form.lstSeries, click });
+            using (new DialogAnswers(form, answer))
+                Field<ToolStripMenuItem>(form, "mnuSeriesDelete").PerformClick();
+            Field<ContextMenuStrip>(form, "contextSeries").Close();
+        }
+
         [Fact]
         public void DeleteSeriesFilesAfterPreviewAndConfirmation()
         {
@@ -131,21 +143,11 @@ namespace TalroVel.Tests
             // the delete as the first thing after a start
             _run.Run(Args, form =>
             {
-                Action<Action<Form>> delete = answer =>
-                {
-                    Rectangle box = form.lstSeries.Items[0].Bounds;
-                    var click = new MouseEventArgs(MouseButtons.Right, 1, box.X + 5, box.Y + box.Height / 2, 0);
-                    form.GetType().GetMethod("lstSeries_MouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form.lstSeries, click });
-                    using (new DialogAnswers(form, answer))
-                        Field<ToolStripMenuItem>(form, "mnuSeriesDelete").PerformClick();
-                    Field<ContextMenuStrip>(form, "contextSeries").Close();
-                };
-
-                delete(f => { if (f is TalroVel.Sync.frmFilelist) DialogAnswers.Click(f, "btnCancel"); else f.DialogResult = DialogResult.Yes; });
+                DeleteFirstSeries(form, f => { if (f is TalroVel.Sync.frmFilelist) DialogAnswers.Click(f, "btnCancel"); else f.DialogResult = DialogResult.Yes; });
                 Assert.All(GtCupFiles, file => Assert.True(File.Exists(Game(file)), file));
 
                 int listed = -1;
-                delete(f =>
+                DeleteFirstSeries(form, f =>
                 {
                     if (f is TalroVel.Sync.frmFilelist) { listed = Field<DataGridView>(f, "gridList").Rows.Count; DialogAnswers.Click(f, "btnOK"); }
                     else f.DialogResult = DialogResult.Yes;
@@ -153,6 +155,23 @@ namespace TalroVel.Tests
                 Assert.Equal(GtCupFiles.Length, listed);
                 Assert.All(GtCupFiles, file => Assert.False(File.Exists(Game(file)), file));
             });
+        }
+
+        [Fact]
+        public void DeleteSeriesKeepsAFileThatAnotherSeriesShares()
+        {
+            // Endurance lists the GT Cup's track too (in the index the sync fetches, which the delete uses).
+            string shared = Path.Combine(_service.Data, "league-one", "series", "endurance", "files", GtCupFiles[0]);
+            Directory.CreateDirectory(Path.GetDirectoryName(shared));
+            File.WriteAllText(shared, "shared");
+            try
+            {
+                _run.Run(Args, form => Sync(form, 0, PreviewOK));
+                _run.Run(Args, form => DeleteFirstSeries(form, PreviewOK));
+                Assert.True(File.Exists(Game(GtCupFiles[0])));
+                Assert.False(File.Exists(Game(GtCupFiles[1])));
+            }
+            finally { File.Delete(shared); }
         }
 
         [Fact]
