@@ -124,16 +124,16 @@ namespace TalroVel.Tests
             });
         }
 
-        [Fact]
-        public void UnattendedSyncAsksTheSeriesPasswordSyncsAndEnds()
+        /// <summary>
+        /// Runs the unattended sync of League Two's Rookie Series with the league ini and the
+        /// further arguments, typing answer into each password box; gives how often it was asked.
+        /// </summary>
+        private static int UnattendedSync(string ini, string answer, params string[] more)
         {
-            string two = Path.Combine(_run.GameFolder, "league-two.ini");
-            File.Copy(Path.Combine(ProgramRun.Root, "stubs", "sample", "league-two.ini"), two, true);
             Exception failure = null;
-            Thread main = ProgramRun.StartMain(new[] { "/noUpd", "/sync", "/ser:Rookie Series", "/ini:" + two }, ex => failure = ex);
+            Thread main = ProgramRun.StartMain(new[] { "/noUpd", "/sync", "/ser:Rookie Series", "/ini:" + ini }.Concat(more).ToArray(), ex => failure = ex);
             main.IsBackground = true;
 
-            // The series password is asked in an input box: answer it.
             int asked = 0;
             var watch = Stopwatch.StartNew();
             while (!main.Join(200) && watch.Elapsed.TotalSeconds < 60)
@@ -143,17 +143,41 @@ namespace TalroVel.Tests
                     if (text == null || !box.Visible) continue;
                     box.Invoke((MethodInvoker)(() =>
                     {
-                        text.Text = "pit";
+                        text.Text = answer;
                         box.Controls.OfType<CustomButton>().Single(b => b.DialogResult == DialogResult.OK).PerformClick();
                     }));
                     asked++;
                 }
             Assert.False(main.IsAlive, "the program did not end after the sync");
             Assert.Null(failure);
-            Assert.Equal(1, asked);
+            return asked;
+        }
+
+        [Fact]
+        public void UnattendedSyncAsksTheSeriesPasswordSyncsAndEnds()
+        {
+            string two = Path.Combine(_run.GameFolder, "league-two.ini");
+            File.Copy(Path.Combine(ProgramRun.Root, "stubs", "sample", "league-two.ini"), two, true);
+            // The series password is asked in an input box: answer it.
+            Assert.Equal(1, UnattendedSync(two, "pit"));
             Assert.True(File.Exists(Path.Combine(_run.GameFolder, "GameData", "Vehicles", "Rookie", "kart.txt")));
             string stored = new IniFile(two).ReadString(h.dh.apd() + "5", h.dh.avh());
             Assert.Equal("pit", Encryption.DecryptString(stored, HttpAccess.BuildMacAddressString()));
+        }
+
+        [Fact]
+        public void UnattendedSyncTakesTheSeriesPasswordFromTheCommandLineAsWritten()
+        {
+            string two = Path.Combine(_run.GameFolder, "league-two.ini");
+            File.Copy(Path.Combine(ProgramRun.Root, "stubs", "sample", "league-two.ini"), two, true);
+            string series = Path.Combine(_service.Data, "league-two", "series", "rookie", "series.json");
+            string json = File.ReadAllText(series);
+            File.WriteAllText(series, json.Replace("\"pit\"", "\"Pit\""));
+            try
+            {
+                Assert.Equal(0, UnattendedSync(two, "Pit", "/pass:Pit"));
+            }
+            finally { File.WriteAllText(series, json); }
         }
     }
 }
