@@ -11,7 +11,7 @@ using Xunit;
 namespace TalroVel.Tests
 {
     /// <summary>
-    /// Job 12, external tools: frmExternal from the main window's External button, tools added
+    /// External tools: frmExternal from the main window's External button, tools added
     /// through dlgExternal, saved to the utilities ini next to the program, and the run with
     /// game / with sync toggles kept in the league ini. A driver thread answers the dialogs.
     /// </summary>
