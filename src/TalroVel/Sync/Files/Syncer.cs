@@ -277,7 +277,7 @@ namespace TalroVel.Sync.Files
         internal bool DeleteSeries()
         {
             Vars.Log.Append(h.dh.coe());
-            bool flag = false;
+            bool deleted = false;
             Vars.FinishedWithErrors = false;
             Helper.WriteLog(h.dh.alq());
             Vars.Log.Append(h.dh.cof());
@@ -289,19 +289,19 @@ namespace TalroVel.Sync.Files
                 Helper.WriteLog(Vars.Lang.GetString(h.dh.coh(), new object[0]), true);
                 MsgBox.Error(Vars.Lang.GetString(h.dh.coh(), new object[0]));
                 Vars.Log.Append(h.dh.coi());
-                return flag;
+                return deleted;
             }
             this.SetSelectedSeries();
-            bool flag2 = false;
+            bool anySelected = false;
             foreach (KeyValuePair<int, SeriesInfo> keyValuePair in this.ciCurrent.Series)
             {
                 if (keyValuePair.Value.Selected)
                 {
-                    flag2 = true;
+                    anySelected = true;
                     break;
                 }
             }
-            if (!flag2)
+            if (!anySelected)
             {
                 Vars.Log.Append(h.dh.coj());
                 Vars.Log.Append(h.dh.coi());
@@ -311,7 +311,7 @@ namespace TalroVel.Sync.Files
             }
             if (!this.GetFileIndex(true, true))
             {
-                return flag;
+                return deleted;
             }
             if (this._LoadSecuredList)
             {
@@ -321,7 +321,7 @@ namespace TalroVel.Sync.Files
             // the selected series, or nothing deletable on disk.
             if (this.CompileDeleteList() == 0)
             {
-                return flag;
+                return deleted;
             }
             if (Helper.CheckAbort(h.dh.cok()))
             {
@@ -347,23 +347,23 @@ namespace TalroVel.Sync.Files
                 Vars.Log.AppendError(h.dh.coi(), h.dh.com());
                 return false;
             }
-            HashSet<string> hashSet = this.DeleteFiles();
+            HashSet<string> folders = this.DeleteFiles();
             Helper.WriteLog(Vars.Lang.GetString(h.dh.con(), new object[0]), false, true);
             if (Vars.CReg.ContainsKey(this.ciCurrent.CustomerId))
             {
-                foreach (int num in FormHelper.Sync_GetSelectedSeries())
+                foreach (int seriesId in FormHelper.Sync_GetSelectedSeries())
                 {
                     // A series is removed from the register only when none of its files are still
                     // recorded there. Files that failed to delete keep the series entry alive.
-                    if (Vars.CReg[this.ciCurrent.CustomerId].GetSeriesFilesCount(num) == 0)
+                    if (Vars.CReg[this.ciCurrent.CustomerId].GetSeriesFilesCount(seriesId) == 0)
                     {
-                        Vars.CReg[this.ciCurrent.CustomerId].RemoveSeries(num);
+                        Vars.CReg[this.ciCurrent.CustomerId].RemoveSeries(seriesId);
                     }
                     else
                     {
                         Helper.WriteLog(Vars.Lang.GetString(h.dh.coo(), new object[]
                         {
-                            this.ciCurrent.Series[num].Name
+                            this.ciCurrent.Series[seriesId].Name
                         }), false, true);
                     }
                 }
@@ -376,7 +376,7 @@ namespace TalroVel.Sync.Files
             }
             // Folders are removed only after the files, so the ones emptied by the file deletion
             // can go.
-            this.DeleteDirectories(hashSet);
+            this.DeleteDirectories(folders);
             if (this.listFailed.Count > 0)
             {
                 this.SaveLogDeleteFailed();
@@ -394,8 +394,8 @@ namespace TalroVel.Sync.Files
             Vars.frmSync.progressTotal.Value = 0;
             Vars.frmSync.progressTotal.Maximum = 100;
             Vars.Log.Append(h.dh.coi());
-            flag = true;
-            return flag;
+            deleted = true;
+            return deleted;
         }
 
         internal bool GetFileIndex(bool ForceCache, bool IsDelete)
@@ -902,10 +902,10 @@ namespace TalroVel.Sync.Files
                         Vars.AutoSyncPassword = h.dh.zj();
                     }
                 }
-                bool flag = false;
+                bool confirmed = false;
                 do
                 {
-                    string text = Vars.AutoSyncPassword;
+                    string password = Vars.AutoSyncPassword;
                     if (Vars.AutoSyncPassword.Length == 0 || Vars.AutoSyncPassword == h.dh.zj())
                     {
                         Helper.WriteLog(Vars.Lang.GetString(h.dh.cpz(), new object[]
@@ -918,7 +918,7 @@ namespace TalroVel.Sync.Files
                         if (InputBox.Show(Vars.AppCaption + h.dh.abj() + Vars.Lang.GetString(h.dh.cqb(), new object[0]), Vars.Lang.GetString(h.dh.cqc(), new object[]
                         {
                             name
-                        }), ref text, true) != DialogResult.OK)
+                        }), ref password, true) != DialogResult.OK)
                         {
                             Vars.Log.Append(h.dh.atv());
                             Helper.WriteLog(Vars.Lang.GetString(h.dh.akl(), new object[0]));
@@ -926,7 +926,7 @@ namespace TalroVel.Sync.Files
                             return false;
                         }
                     }
-                    if (sInfo.Password != text.Trim())
+                    if (sInfo.Password != password.Trim())
                     {
                         // A wrong stored password is dropped without an error box, and the user is
                         // asked on the next pass. Only a typed password that is wrong shows an
@@ -945,17 +945,17 @@ namespace TalroVel.Sync.Files
                     }
                     else
                     {
-                        flag = true;
+                        confirmed = true;
                         // Only a password the user typed is saved. A stored one that matched is
                         // already on disk.
                         if (Vars.AutoSyncPassword.Length == 0 || Vars.AutoSyncPassword == h.dh.zj())
                         {
                             Vars.Log.Append(h.dh.cqg());
-                            cInfo.Ini.Write(h.dh.apd() + sInfo.ID.ToString(), h.dh.avh(), Encryption.EncryptString(text.Trim(), HttpAccess.BuildMacAddressString()));
+                            cInfo.Ini.Write(h.dh.apd() + sInfo.ID.ToString(), h.dh.avh(), Encryption.EncryptString(password.Trim(), HttpAccess.BuildMacAddressString()));
                         }
                     }
                 }
-                while (!flag);
+                while (!confirmed);
                 Vars.Log.Append(h.dh.cqh());
                 cInfo.Ini.Save();
             }
@@ -2238,7 +2238,7 @@ namespace TalroVel.Sync.Files
             Vars.Log.Append(h.dh.cuu());
             // The step text is updated as the method goes on, so an exception message names the
             // stage that failed.
-            string text = h.dh.cuv();
+            string step = h.dh.cuv();
             this.CompileProtectionList();
             foreach (SeriesInfo seriesInfo in this.ciCurrent.Series.Values)
             {
@@ -2276,43 +2276,43 @@ namespace TalroVel.Sync.Files
             }
             try
             {
-                text = h.dh.cuz();
+                step = h.dh.cuz();
                 Vars.Log.Append(h.dh.cva());
                 using (HashSet<SyncFileExt>.Enumerator enumerator3 = this.listFileIndex.GetEnumerator())
                 {
                     while (enumerator3.MoveNext())
                     {
                         SyncFileExt file = enumerator3.Current;
-                        text = h.dh.cvb();
+                        step = h.dh.cvb();
                         if (Helper.CheckAbort(h.dh.cuw()))
                         {
                             return 0;
                         }
-                        string item = IOHelper.CorrectPath(file.Folder, true).ToLowerInvariant();
-                        string text2 = file.Name.ToLowerInvariant();
+                        string folder = IOHelper.CorrectPath(file.Folder, true).ToLowerInvariant();
+                        string fileName = file.Name.ToLowerInvariant();
                         string relativePath = Vars.gInfo.GetRelativePath(file.Folder);
                         // A file is deleted only if it exists, lies below the base, is not
                         // undeletable, is not kept by another series, is not a secured game file,
                         // and is not a protected config file.
-                        if (IOHelper.FileExists(Vars.gInfo.GetBasePath(file.Name, true)) && relativePath.Length > 0 && !this.listUndeleteable.Contains(item) && !Vars.listKeepFiles.Contains(text2) && !this.listUndeleteableFiles.Contains(text2) && !this.CheckLocalConfigFile(text2))
+                        if (IOHelper.FileExists(Vars.gInfo.GetBasePath(file.Name, true)) && relativePath.Length > 0 && !this.listUndeleteable.Contains(folder) && !Vars.listKeepFiles.Contains(fileName) && !this.listUndeleteableFiles.Contains(fileName) && !this.CheckLocalConfigFile(fileName))
                         {
                             this.listFiles.Add(file);
                         }
                     }
                 }
                 Vars.Log.Append(h.dh.cnw());
-                text = h.dh.cvc();
+                step = h.dh.cvc();
             }
             catch (Exception ex)
             {
                 Vars.Log.AppendError(h.dh.cvd(), ex.Message);
                 Helper.WriteLog(Vars.Lang.GetString(h.dh.cve(), new object[]
                 {
-                    text
+                    step
                 }), true, true);
                 MsgBox.Error(Vars.Lang.GetString(h.dh.cve(), new object[]
                 {
-                    text
+                    step
                 }), ex.Message);
                 Vars.Log.Append(h.dh.cux());
                 return 0;
