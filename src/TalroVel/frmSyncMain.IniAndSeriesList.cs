@@ -86,9 +86,9 @@ namespace TalroVel
             Vars.WebSync_Base = Vars.WebSync_Domains[Vars.WebSync_Number] + Vars.WebSync_BaseFolder;
             // An empty or blank BaseFolder keeps the master server address built just above; only
             // a non-blank value replaces it.
-            if (ini.ReadString("FTP", "BaseFolder").ToString().Trim().Length > 0) {
+            if (ini.ReadString("FTP", "BaseFolder").Trim().Length > 0) {
                 // Backslashes become slashes, so "Example\Sync" is handled as "Example/Sync".
-                Vars.WebSync_Base = ini.ReadString("FTP", "BaseFolder").ToString().Trim();
+                Vars.WebSync_Base = ini.ReadString("FTP", "BaseFolder").Trim();
                 Vars.WebSync_Base = Vars.WebSync_Base.Replace('\\', '/');
                 if (!Vars.WebSync_Base.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !Vars.WebSync_Base.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) {
                     Vars.WebSync_Base = "http://" + Vars.WebSync_Base;

@@ -417,11 +417,11 @@ namespace TalroVel.Sync.Customer
                 nPercentH = ((float)size.Height / (float)sourceHeight);
                 if (nPercentH < nPercentW) { nPercent = nPercentH; } else { nPercent = nPercentW; }
                 Bitmap b = new Bitmap(size.Width, size.Height);
-                Graphics g = Graphics.FromImage((System.Drawing.Image)b);
+                Graphics g = Graphics.FromImage(b);
                 g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 g.DrawImage(imgToResize, 0, 0, size.Width, size.Height);
                 g.Dispose();
-                return (System.Drawing.Image)b;
+                return b;
             }
             catch
             { return imgToResize; }
