@@ -435,18 +435,15 @@ namespace TalroVel.Sync.Net
                 // global statistics
 
                 // Как только файл загружен полностью - сбрасываем значение в 0
-                lock (_locker)
-                {
-                    Vars.NumFilesTransferred++;
-                    // This clears this thread's in-progress byte counter, so the live total does not
-                    // count the finished file twice once it is added to Transferred.
-                    Vars.listAsyncFilesizeTransferred[_threadNr] = 0;
-                    Vars.Transferred += _fileSizeCurrent;
-                    Vars.TransUnzip += _fileObject.Size;
+                Vars.NumFilesTransferred++;
+                // This clears this thread's in-progress byte counter, so the live total does not
+                // count the finished file twice once it is added to Transferred.
+                Vars.listAsyncFilesizeTransferred[_threadNr] = 0;
+                Vars.Transferred += _fileSizeCurrent;
+                Vars.TransUnzip += _fileObject.Size;
 
-                    Vars.listTransferredSeriesSize[_fileObject.SeriesId] += _fileObject.Size;
-                    Vars.listTransferredSeriesSizeZ[_fileObject.SeriesId] += _fileSizeCurrent;
-                }
+                Vars.listTransferredSeriesSize[_fileObject.SeriesId] += _fileObject.Size;
+                Vars.listTransferredSeriesSizeZ[_fileObject.SeriesId] += _fileSizeCurrent;
             }
             else
             {
@@ -459,16 +456,13 @@ namespace TalroVel.Sync.Net
                 // global statistics
 
                 // Как только файл загружен полностью - сбрасываем значение в 0
-                lock (_locker)
-                {
-                    Vars.NumFilesTransferred++;
-                    Vars.listAsyncFilesizeTransferred[_threadNr] = 0;
-                    Vars.Transferred += _fileObject.Size;
-                    Vars.TransUnzip += _fileObject.Size;
+                Vars.NumFilesTransferred++;
+                Vars.listAsyncFilesizeTransferred[_threadNr] = 0;
+                Vars.Transferred += _fileObject.Size;
+                Vars.TransUnzip += _fileObject.Size;
 
-                    Vars.listTransferredSeriesSize[_fileObject.SeriesId] += _fileObject.Size;
-                    Vars.listTransferredSeriesSizeZ[_fileObject.SeriesId] += _fileObject.Size;
-                }
+                Vars.listTransferredSeriesSize[_fileObject.SeriesId] += _fileObject.Size;
+                Vars.listTransferredSeriesSizeZ[_fileObject.SeriesId] += _fileObject.Size;
             }
         }
 
