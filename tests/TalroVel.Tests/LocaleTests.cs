@@ -62,6 +62,11 @@ namespace TalroVel.Tests
                 Assert.Equal("Servus" + sp, lang.GetString("greet"));
                 Assert.Equal(comment + "skipped", lang.GetString(comment + "skipped"));
 
+                // A second file read while the custom language is active replaces its texts.
+                File.WriteAllText(Path.Combine(dir, "second.txt"), Line(lang, "greet", "Griass di"));
+                Assert.True(lang.ReadLanguageFile(Path.Combine(dir, "second.txt")));
+                Assert.Equal("Griass di" + sp, lang.GetString("greet"));
+
                 // A bare file name is looked for in the start folder.
                 var other = new Locale();
                 Vars.StartFolder = dir;

@@ -265,6 +265,8 @@ namespace TalroVel.Sync.Locale
                     else
                         listLangDef[Vars.Lang.GetString("phrLangCustom")] = sLang;
 
+                    // Emptied so that SwitchLanguage reloads the custom language when it is already active.
+                    dictCurrent.Clear();
                     SwitchLanguage(Vars.Lang.GetString("phrLangCustom"));
                 }
                 else
