@@ -150,6 +150,7 @@ namespace Sync.Net
                     // for example a 1000-byte response reads 1000 chars per block.
                     if (FileSize < ChunkSize)  ChunkSize = (int)FileSize;
                     StringBuilder sBuilder = new StringBuilder();
+                    bool bAborted = false;
                     while (!Reader.EndOfStream)
                     {
                         char[] chunk = new char[ChunkSize];
@@ -179,15 +180,8 @@ namespace Sync.Net
                         }
                         if (Helper.CheckAbort(Resources.HttpAccess_GetUrlResponse_Download))
                         {
-                            Reader.Close();
-                            response.Close();
-                            frmSync.progressTotal.Value = oldTotal;
-                            frmSync.lblTotalSize.Text = "";
-                            frmSync.lblTransSpeed.Text = "";
-                            frmSync.lblSizeRemaining.Text = "";
-                            frmSync.lblSizeTransferred.Text = "";
-                            frmSync.lblTimeRemaining.Text = "";
-                            return Resources.Abort;
+                            bAborted = true;
+                            break;
                         }
                     }
                     responseString = sBuilder.ToString();
@@ -199,6 +193,12 @@ namespace Sync.Net
                     frmSync.lblSizeRemaining.Text = "";
                     frmSync.lblSizeTransferred.Text = "";
                     frmSync.lblTimeRemaining.Text = "";
+                    if (bAborted)
+                    {
+                        Reader.Close();
+                        response.Close();
+                        return Resources.Abort;
+                    }
                 }
                 else
                 {

@@ -227,6 +227,7 @@ namespace TalroVel.Sync.Net
           if (contentLength < iBuffer) iBuffer = (int)contentLength;
 
           StringBuilder sb = new StringBuilder();
+          bool bAborted = false;
 
           while (!reader.EndOfStream)
           {
@@ -258,15 +259,8 @@ namespace TalroVel.Sync.Net
             // Check if aborted by user
             if (Utils.Helper.CheckAbort("websync") == true)
             {
-              reader.Close();
-              myResponse.Close();
-              FormHelper.Sync_ProgressReset();
-              frmSync.lblTotalSize.Text = Vars.MSG_NONE;
-              frmSync.lblTransSpeed.Text = Vars.MSG_NONE;
-              frmSync.lblSizeRemaining.Text = Vars.MSG_NONE;
-              frmSync.lblSizeTransferred.Text = Vars.MSG_NONE;
-              frmSync.lblTimeRemaining.Text = Vars.MSG_NONE;
-              return Vars.ABORT;
+              bAborted = true;
+              break;
             }
           }
 
@@ -278,6 +272,13 @@ namespace TalroVel.Sync.Net
           frmSync.lblSizeRemaining.Text = Vars.MSG_NONE;
           frmSync.lblSizeTransferred.Text = Vars.MSG_NONE;
           frmSync.lblTimeRemaining.Text = Vars.MSG_NONE;
+
+          if (bAborted)
+          {
+            reader.Close();
+            myResponse.Close();
+            return Vars.ABORT;
+          }
         }
         else
         {
